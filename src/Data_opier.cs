@@ -1,0 +1,20 @@
+using System.Reflection;
+
+/// <summary>
+/// Copies each visited field value as is, so references are shared, not cloned.
+/// </summary>
+public class DataСopier : IDataFieldVisitor
+{
+    private object source;
+
+    public DataСopier(object source)
+    {
+        this.source = source;
+    }
+
+    public void Visit(object target, FieldInfo field, bool reference)
+    {
+        object value = field.GetValue(source);
+        field.SetValue(target, value);
+    }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Common;
+
+/// <summary>
+/// A Part shares one aggregator with every part joined to it; lookups on any member see the same
+/// component set.
+/// </summary>
+public class Part
+{
+    [InspectedProperty]
+    Aggregator aggregator;
+
+    public Part()
+    {
+        aggregator = new Aggregator(this);
+    }
+    /// <summary>
+    /// 通过GetComponent获取组件。
+    /// </summary>
+    /// <param name="_type">组件类型。</param>
+    /// <returns>对象的组件。</returns>
+    public Part GetComponent(Type _type)
+    {
+        // The lock on this instance serialises lookups against Aggregate on the same part.
+        lock (this)
+        {
+            return aggregator.GetComponent(_type);
+        }
+    }
+    /// <summary>
+    /// 通过GetComponent获取组件。
+    /// </summary>
+    /// <typeparam name="ComponentType">要获取的组件类型。</typeparam>
+    /// <returns>对象的组件。</returns>
+    public ComponentType GetComponent<ComponentType>() where ComponentType : class
+    {
+        lock (this)
+        {
+            return aggregator.GetComponent<ComponentType>();
+        }
+    }
+
+    /// <summary>
+    /// 通过GetComponents获取组件。
+    /// </summary>
+    /// <param name="_type">要获取的组件类型。</param>
+    /// <returns>对象的组件。</returns>
+    public Part[] GetComponents(Type _type)
+    {
+        lock (this)
+        {
+            return aggregator.GetComponents(_type);
+        }
+    }
+
+    /// <summary>
+    /// 通过GetComponents获取组件。
+    /// </summary>
+    /// <typeparam name="ComponentType">要获取的组件类型。</typeparam>
+    /// <returns>对象的组件。</returns>
+    public ComponentType[] GetComponents<ComponentType>() where ComponentType : class
+    {
+        lock (this)
+        {
+            return aggregator.GetComponents<ComponentType>();
+        }
+    }
+
+    /// <summary>
+    /// Merges both sides' aggregators into a new one and points every member at it. The same pair
+    /// is locked in opposite order when joined from the other side.
+    /// </summary>
+    public void Aggregate(Part _target)
+    {
+        var target = _target;
+        lock (this)
+        {
+            lock (target)
+            {
+                // Already in the same group, so merging again would duplicate members.
+                if (aggregator == target.aggregator)
+                {
+                    return;
+                }
+                Aggregator aggregatorFinal = new Aggregator(aggregator, target.aggregator);
+                foreach (var com in aggregatorFinal.Components)
+                {
+                    com.aggregator = aggregatorFinal;
+                }
+            }
+        }
+    }
+
+
+
+}

@@ -1,0 +1,82 @@
+namespace UI.General.BackButtonHelper
+{
+  using System;
+  using System.Collections.Generic;
+  using UI.General.Buttons;
+  using UnityEngine;
+
+  /// <summary>
+  /// Each configured button, when clicked, sends the UI to its paired state.
+  /// </summary>
+  public class ButtonNavigateUIStateComponent : UIStateComponent
+  {
+    private List<ButtonNavigateUIStateComponent.Handler> handlers = new List<ButtonNavigateUIStateComponent.Handler>();
+    [SerializeField]
+    private List<ButtonNavigateUIStateComponent.ButtonStatePair> Buttons = new List<ButtonNavigateUIStateComponent.ButtonStatePair>();
+    [FromRegistry]
+    private UIService UI;
+    [FromRegistry]
+    private PopupManager popupManager;
+
+    public override void OnEnter()
+    {
+      base.OnEnter();
+      // Handlers are rebuilt on every enter. They are stored so OnExit can unsubscribe the same
+      // delegates.
+      this.handlers.Clear();
+      using (List<ButtonNavigateUIStateComponent.ButtonStatePair>.Enumerator enumerator = this.Buttons.GetEnumerator())
+      {
+        while (enumerator.MoveNext())
+        {
+          ButtonNavigateUIStateComponent.ButtonStatePair current = enumerator.Current;
+          ButtonNavigateUIStateComponent.Handler handler = new ButtonNavigateUIStateComponent.Handler() { UI = this.UI, targetState = current.TargetState, button = current.Button };
+          handler.button.JustClicked += new Action(handler.OnClicked);
+          this.handlers.Add(handler);
+        }
+      }
+    }
+
+    public override void OnExit()
+    {
+      using (List<ButtonNavigateUIStateComponent.Handler>.Enumerator enumerator = this.handlers.GetEnumerator())
+      {
+        while (enumerator.MoveNext())
+        {
+          ButtonNavigateUIStateComponent.Handler current = enumerator.Current;
+          // Removing the handler works because a delegate created from the same instance and
+          // method compares equal.
+          current.button.JustClicked -= new Action(current.OnClicked);
+        }
+      }
+      base.OnExit();
+    }
+
+    private void Start()
+    {
+      Resolver.Resolve((MonoBehaviour) this);
+    }
+
+    [Serializable]
+    private class ButtonStatePair
+    {
+      public ButtonWithEvent Button;
+      public UIState TargetState;
+      public ButtonNavigateUIStateComponent.Handler Handler;
+    }
+
+    /// <summary>
+    /// Holds one button's target state, so each click goes to its own state.
+    /// </summary>
+    private class Handler
+    {
+      public UIState targetState;
+      public ButtonWithEvent button;
+      public UIService UI;
+
+      public void OnClicked()
+      {
+        this.UI.GoToState(this.targetState);
+      }
+    }
+  }
+}

@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using Model;
+using Services;
+using UI.Atelier;
+using UI.General.Buttons;
+using UI.Room;
+using UniRx;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace UI.Wardrobe.LookEvaluation
+{
+	[RequireComponent(typeof(Popup))]
+	public class LookEvaluationPopup : UIStateComponent, IEventHandlers
+	{
+		[FromRegistry]
+		UnblockCheckService unblockCheckService;
+
+		[FromRegistry]
+		LookCreationService lookCreationService;
+
+		[FromRegistry]
+		UIService ui;
+
+		[FromRegistry]
+		SoundService soundService;
+
+		[FromRegistry]
+		WardrobeObserver wardrobeObserver;
+
+		[FromRegistry]
+		AnalyticsService analyticsService;
+
+		[FromRegistry]
+		LocalStoreService localStoreService;
+
+		[FromRegistry]
+		ErrorMessageBoxService errorMessageBoxService;
+
+		[FromThis]
+		Popup popup;
+
+		[FromThis]
+		Animator animator;
+
+		[SerializeField]
+		ButtonWithEvent PublishButton;
+
+		[SerializeField]
+		RectTransform lookParent;
+
+		[SerializeField]
+		UIState albumState;
+
+		private bool isPublshing = false;
+
+		LookEntityView lookView;
+		LookEntity Look { get; set; }
+
+		public void AddHandlers()
+		{
+			// Removing first keeps the handler from being attached twice when OnEnter repeats.
+			RemoveHandlers();
+
+			PublishButton.JustClicked += OnPublishClicked;
+		}
+
+		public void RemoveHandlers()
+		{
+			PublishButton.JustClicked -= OnPublishClicked;
+		}
+
+		public override void OnEnter()
+		{
+			base.OnEnter();
+
+			AddHandlers();
+
+			CreateLookView();
+
+			animator.SetTrigger("Flash");
+			soundService.PlayPhotoshot();
+		}
+
+		public override void OnExit()
+		{
+			base.OnExit();
+
+			RemoveHandlers();
+
+			// Cleared on exit, so a publish that did not finish does not block publishing the next
+			// time the popup opens.
+			isPublshing = false;
+
+			ReleseLookView();
+		}
+
+		private void CreateLookView()
+		{
+			ReleseLookView();
+
+			lookView = lookCreationService.CreateLookGameObject(Look);
+			lookView.transform.SetParent(lookParent, false);
+		}
+
+		private void ReleseLookView()
+		{
+			if (lookView)
+			{
+				lookCreationService.Release(lookView);
+				lookView = null;
+			}
+		}
+
+		private void PublishLook()
+		{
+			// Ignores a second publish while the first request is pending.
+			if (isPublshing)
+				return;
+
+			isPublshing = true;
+
+			// Only completion closes the popup. Next values and errors are swallowed here.
+			wardrobeObserver.Entity.PublishLook(Look).Subscribe(look => { }, errorException => { }, () =>
+			{
+				popup.Close();
+				analyticsService.LookSaved();
+				ui.GoToState(albumState);
+
+				isPublshing = false;
+
+				// Counted after a successful publish. Every adLookCount-th saved look makes
+				// UnblockCheckService require an unlock.
+				localStoreService.UserData.SavedLookCount++;
+			});
+		}
+
+		void OnPublishClicked()
+		{
+			if (unblockCheckService.NeedShowPopup == false)
+				PublishLook();
+			else
+			{
+				// Publishing runs only when the unlock stream completes. Errors go to the message
+				// box.
+				unblockCheckService.TryUnblock().Subscribe(_ => { }, error =>
+				{
+					errorMessageBoxService.Show(error);
+				}, PublishLook);
+			}
+		}
+
+		/// <summary>
+		/// Look must be set before popup.Show, because OnEnter builds the view from it.
+		/// </summary>
+		public void Show(LookEntity lookEntity, IEnumerable<ClothesEntity> items)
+		{
+			Look = lookEntity;
+			popup.Show();
+		}
+
+		private void OnAdVideoComplete()
+		{
+			PublishLook();
+		}
+	}
+}
