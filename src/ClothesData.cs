@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Every field here is XmlIgnore, so the XML form carries only the inherited id attribute;

@@ -1,7 +1,6 @@
 using System.Linq;
 using System;
 using System.Collections.Generic;
-using UnityEditor;
 using UnityEngine;
 
 using Object = UnityEngine.Object;

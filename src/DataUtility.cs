@@ -64,7 +64,7 @@ public static class DataUtility
         fi.SetValue(target, value);
     }
 
-    public static T CopyData<T>(T source) where T : class
+    public static T CopyData<T>(this T source) where T : class
     {
         // Shallow copy of DataField fields only, so arrays and referenced records stay shared with
         // source.

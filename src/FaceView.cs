@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UI;
-using UI.Creation;
 
 /// <summary>
 /// Holds the two blink frames: the first shows half-closed eyes, the second shows half-closed eyes

@@ -177,7 +177,7 @@ public static class ModelUtility
 		{
 			Id = Id.NewId(),
 			ClothesIds = new Id[] { },
-			DataId = clothes.Id,
+			DataId = clothes.Figure.Id,
 			EvaluationMark = 0
 		};
 		var dataService = Registry.GetService<IDataService>();

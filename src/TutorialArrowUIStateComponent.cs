@@ -4,7 +4,6 @@ using UI.General.Buttons;
 using UnityEngine;
 using System.Collections;
 using System.Linq;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Shows tutorial arrows for a key and collects the steps that complete it.

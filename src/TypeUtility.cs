@@ -8,7 +8,7 @@ public static class TypeUtility
     /// True for the exact type, any base class or a directly implemented interface; throws on a
     /// null target.
     /// </summary>
-    public static bool IsType( object _target, Type _targetType )
+    public static bool IsType( this object _target, Type _targetType )
     {
         if ( _target.GetType() == _targetType )
         {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml;
 using System.Reflection;
 
-using Atomic.Core;
 
 using UnityEngine;
 

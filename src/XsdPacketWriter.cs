@@ -5,7 +5,6 @@ using System.Xml.Schema;
 
 using UnityEngine;
 
-using Atomic.Core;
 
 /// <summary>
 /// Builds an XSD sequence for a data type, adding named complex and enum types to the shared schema

@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using System.Xml;
 
-using Atomic.Core;
 
 namespace Data
 {

@@ -2,8 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Common;
 
-using Atomic.Bridge;
-using Atomic.Core;
 
 using UI;
 

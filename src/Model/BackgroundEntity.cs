@@ -1,7 +1,5 @@
 using System.Common;
 
-using Atomic.Bridge;
-using Atomic.Core;
 
 namespace Model
 {

@@ -5,7 +5,7 @@ using Protocol;
 
 namespace Model
 {
-    public abstract class CommonLookInventoryEntity<T> : Model.Inventory<T> where T : Part
+    public abstract class CommonLookInventoryEntity<T> : Inventory<T> where T : Part
     {
         [FromRegistry] private IDataService dataService;
         [FromThis] private IEntity entity;

@@ -3,7 +3,7 @@ using Protocol;
 
 namespace Model
 {
-    public abstract class CommonUserInventoryEntity : Model.Inventory<UserEntity>
+    public abstract class CommonUserInventoryEntity : Inventory<UserEntity>
     {
         [FromThis] private IEntity entity;
         CompositeInventory<ClothesEntity> clothesInventory = new CompositeInventory<ClothesEntity>();

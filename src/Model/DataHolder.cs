@@ -4,7 +4,7 @@ namespace Model
     /// Typed view over the DataBindable on the same entity; Data is null when the bound object is
     /// not a T.
     /// </summary>
-    public class DataHolder<T> : Model.Part where T : DataObject
+    public class DataHolder<T> : Part where T : DataObject
     {
         [FromThis] private DataBindable dataBindable;
 

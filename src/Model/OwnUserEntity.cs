@@ -1,6 +1,5 @@
 using System;
 using System.Common;
-using Core;
 using Model;
 using Protocol;
 using UI;

@@ -18,7 +18,7 @@ namespace Model
     {
         /// <summary>
         /// At most fifty custom garments are kept. Saving one more drops the oldest, which sits at
-        /// index 0 of the stored list, along with every stored look whose ClothesIdList holds its
+        /// index 0 of the stored list, along with every stored look whose ClothesIds hold its
         /// id.
         /// </summary>
         public const int MAX_CUSTOM_CLOTHES_COUNT = 50;
@@ -405,14 +405,14 @@ namespace Model
                     var firstClothes = localStoreService.UserData.CustomClothesList[0];
                     // Looks using the dropped garment leave the inventory and then storage, so no
                     // stored look points at a missing garment.
-                    foreach (var look in localStoreService.UserData.LookList.Where(x => x.ClothesIdList.Contains(firstClothes.Id)))
+                    foreach (var look in localStoreService.UserData.LookList.Where(x => x.ClothesIds.Contains(new Id(firstClothes.Id))))
                     {
                         WardrobeLookInventoryEntity.RemoveLook(look.Id);
                     }
 
                     localStoreService.UserData.CustomClothesList = localStoreService.UserData.CustomClothesList.Remove(firstClothes);
 
-                    localStoreService.UserData.LookList = localStoreService.UserData.LookList.RemoveAll(x => x.ClothesIdList.Contains(firstClothes.Id));
+                    localStoreService.UserData.LookList = localStoreService.UserData.LookList.RemoveAll(x => x.ClothesIds.Contains(new Id(firstClothes.Id)));
                 }
 
                 localStoreService.UserData.Save();

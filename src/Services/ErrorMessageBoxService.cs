@@ -3,7 +3,6 @@ using System;
 using UI;
 using UI.Login;
 using UI.Messages;
-using UI.Utility;
 using UnityEngine;
 
 namespace Services

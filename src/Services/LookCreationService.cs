@@ -97,7 +97,7 @@ namespace Services
             LanneLin.Face face;
             if (!string.IsNullOrEmpty(faceSerialized))
             {
-                face = LanneLin.FaceFactory.Deserialize(faceSerialized, ItemManager);
+                face = LanneLin.FaceFactory.Deserialize(faceSerialized, ItemManager, false);
             }
             else
             {

@@ -1,5 +1,4 @@
 using Model;
-using UI.Utility;
 using UnityEngine;
 using System;
 

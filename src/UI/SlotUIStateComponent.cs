@@ -6,7 +6,6 @@ using Protocol;
 using Services;
 using UI.Room;
 using UnityEngine;
-using UnityEngine.Serialization;
 using Utils;
 
 namespace UI

@@ -1,15 +1,12 @@
-using Localization;
 using Model;
 using Protocol;
 using Services;
-using SharedInstances;
 using System;
 using System.Linq;
 using UI.General.Buttons;
 using UI.Room;
 using UI.Wardrobe;
 using UI.Wardrobe.LookEvaluation;
-using UI.Special;
 using UnityEngine;
 using UniRx;
 using UnityEngine.UI;

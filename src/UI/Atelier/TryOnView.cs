@@ -72,7 +72,7 @@ namespace UI.Atelier
         private LookEntity CreateLook(string figureId, ClothesEntity clothesEntity)
         {
             var lookInfo = new LookInfo();
-            lookInfo.Init(Id.NewId(), new[] { clothesEntity.ClothesInfo.Id });
+            lookInfo.Init(Id.NewId(), new[] { clothesEntity.ClothesInfo.Id }, figureId);
             var figureData = _dataService.GetData<FigureData>(figureId);
             var entity = ModelUtility.CreateLookEntity<LookEntity>(null, figureData, lookInfo,
                 new[] { clothesEntity.ClothesInfo }).GetComponent<LookEntity>();

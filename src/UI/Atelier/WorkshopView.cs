@@ -231,7 +231,7 @@ namespace UI.Atelier
     public void Show()
     {
       Resolver.Resolve(this);
-      enableInputService.AddBlocker((object) this);
+      enableInputService.AddBlocker(this);
       if (ClothesEntity == null)
       {
         SetActiveButtonColor(false);
@@ -242,11 +242,11 @@ namespace UI.Atelier
       LoadClothes().Subscribe<Unit>((Action<Unit>) (_ => {}), (Action<Exception>) (e =>
       {
         InitClothesListView();
-        enableInputService.RemoveBlocker((object) this);
+        enableInputService.RemoveBlocker(this);
       }), (Action) (() =>
       {
         InitClothesListView();
-        enableInputService.RemoveBlocker((object) this);
+        enableInputService.RemoveBlocker(this);
       }));
     }
 

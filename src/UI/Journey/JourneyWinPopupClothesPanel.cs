@@ -22,7 +22,7 @@ namespace UI.Journey
 
         public int AmountOfItems = 5;
 
-        public UniRx.IObservable<long> Show(IEnumerable<SlotData> sameClothes)
+        public IObservable<long> Show(IEnumerable<SlotData> sameClothes)
         {
             this.matchesIcons.Init(sameClothes.ToArray());
 

@@ -2,7 +2,7 @@ using Model;
 using System;
 using System.Globalization;
 using Services;
-using SharedInstances;
+using Protocol;
 using UI.General.Buttons;
 using UnityEngine;
 using UnityEngine.UI;

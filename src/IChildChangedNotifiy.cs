@@ -1,0 +1,4 @@
+public interface IChildChangedNotifiy
+{
+	void OnChildChanged(Model.IEntity child, bool added);
+}

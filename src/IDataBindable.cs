@@ -1,0 +1,6 @@
+public interface IDataBindable
+{
+	DataObject Data { get; set; }
+
+	T GetData<T>() where T : DataObject;
+}

@@ -1,0 +1,6 @@
+using System.Reflection;
+
+public interface IDataFieldVisitor
+{
+	void Visit(object target, FieldInfo field, bool reference);
+}

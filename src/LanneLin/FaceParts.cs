@@ -1,0 +1,10 @@
+namespace LanneLin
+{
+	public enum FaceParts
+	{
+		Nose,
+		Eyes,
+		Lips,
+		Eyebrows
+	}
+}

@@ -1,0 +1,10 @@
+namespace Protocol
+{
+	public enum RequestError
+	{
+		NotAuthorized,
+		ErrorExternalServices,
+		ItemAlreadyBought,
+		IllegalArgument
+	}
+}

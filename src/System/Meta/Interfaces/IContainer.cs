@@ -1,0 +1,7 @@
+namespace System.Meta.Interfaces
+{
+	public interface IContainer
+	{
+		IHandler GetHandler( Guid _id );
+	}
+}

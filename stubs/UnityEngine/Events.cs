@@ -1,0 +1,24 @@
+// Stand-in for the Unity engine (UnityEngine.Events.UnityEvent): runtime listeners called in order by Invoke.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+
+	[Serializable]
+	public class UnityEvent
+	{
+		readonly List<UnityAction> listeners = new List<UnityAction>();
+
+		public void AddListener(UnityAction call) => listeners.Add(call);
+		public void RemoveListener(UnityAction call) => listeners.Remove(call);
+		public void RemoveAllListeners() => listeners.Clear();
+
+		public void Invoke()
+		{
+			foreach (var call in listeners.ToArray())
+				call();
+		}
+	}
+}
