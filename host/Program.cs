@@ -2,18 +2,20 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The start: plays the engine's part. It builds the scene, runs the player loop and quits as the
-/// engine does (OnApplicationQuit), so the user data is saved.
+/// The start: plays the engine's part. It builds the scene, runs the player loop until the studio
+/// screen is entered (or a minute of game time has passed) and quits as the engine does
+/// (OnApplicationQuit), so the user data is saved.
 /// </summary>
 public static class Program
 {
 	public static int Main()
 	{
-		Scene.Model();
-		EngineLoop.Run(2);
-		var data = Registry.GetService<IDataService>();
-		Debug.Log("Data loaded: " + System.Linq.Enumerable.Count(data.Data) + " records");
+		Scene.Start();
+		for (var frame = 0; frame < 3000 && Scene.UI.CurrentState != Scene.Studio; frame++)
+			EngineLoop.Step();
+		EngineLoop.Run(20);
+		Debug.Log("Entered: " + Scene.UI.CurrentState);
 		EngineLoop.Quit();
-		return 0;
+		return Scene.UI.CurrentState == Scene.Studio ? 0 : 1;
 	}
 }
