@@ -132,7 +132,8 @@ public static partial class Scene
 			"okSound", Sound("Ok"), "cancelSound", Sound("Cancel"), "photoshotClip", Sound("Photoshot"), "photoshotClip2", Sound("Photoshot2"),
 			"notAllClothes", Sound("NotAllClothes", true), "flightIsOver", Sound("FlightIsOver"), "MainMenuBack", Sound("MainMenuBack", true),
 			"studioMusic", new AudioClip { name = "StudioMusic" }, "backgroundMusic", new AudioClip { name = "BackgroundMusic" });
-		Service<LookCreationService>("lookRoot", Prefab.Object("LookRoot", null).transform);
+		UnlockServices();
+		Service<LookCreationService>("lookRoot", Prefab.Object("LookRoot", null).transform, "ItemManager", Faces());
 		UI = Prefab.Add<UIService>(ui, "firstState", Login);
 		popups.SetActive(true);
 		ui.SetActive(true);
