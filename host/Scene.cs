@@ -105,7 +105,8 @@ public static partial class Scene
 		Prefab.Set(confirm, "AcceptButtons", new List<ButtonWithEvent> { Button("Yes", confirm.transform) },
 			"DeclineButtons", new List<ButtonWithEvent> { Button("No", confirm.transform) }, "Title", Text("Title", confirm.transform),
 			"Description", Text("Description", confirm.transform), "IconParent", Prefab.Object("Icon", confirm.transform).transform,
-			"counterText", Prefab.Add<CounterText>("Price", confirm.transform, "text", Text("Amount", confirm.transform)));
+			"counterText", Prefab.Add<CounterText>("Price", confirm.transform, "text", Text("Amount", confirm.transform),
+				"crystalIcon", Prefab.Object("Crystal", confirm.transform), "notCrystalIcon", Prefab.Object("Score", confirm.transform)));
 		var unblock = Popup<UnblockPopup>("UnblockPopup", popups.transform);
 		Prefab.Set(unblock, "adButton", Prefab.Add<Button>("Video", unblock.transform), "buyButton", Prefab.Add<Button>("Buy", unblock.transform));
 		Prefab.Add<PopupManager>(popups);
@@ -133,7 +134,7 @@ public static partial class Scene
 			"notAllClothes", Sound("NotAllClothes", true), "flightIsOver", Sound("FlightIsOver"), "MainMenuBack", Sound("MainMenuBack", true),
 			"studioMusic", new AudioClip { name = "StudioMusic" }, "backgroundMusic", new AudioClip { name = "BackgroundMusic" });
 		UnlockServices();
-		Service<LookCreationService>("lookRoot", Prefab.Object("LookRoot", null).transform, "ItemManager", Faces());
+		Service<LookCreationService>("lookRoot", Prefab.Object("LookRoot", null).transform, "ItemManager", Faces(), "FacePrefab", Eyes());
 		UI = Prefab.Add<UIService>(ui, "firstState", Login);
 		popups.SetActive(true);
 		ui.SetActive(true);

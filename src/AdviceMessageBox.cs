@@ -51,9 +51,8 @@ public class AdviceMessageBox : UIStateComponent
     }
     set
     {
-      // The clamp upper bound is Count rather than Count - 1. Going Next from the last item is
-      // blocked only because that button is hidden there.
-      this._index = Mathf.Clamp(value, 0, this.AdviceInfos.Count);
+      // Kept within the list, so Next past the last tip stays on it.
+      this._index = Mathf.Clamp(value, 0, this.AdviceInfos.Count - 1);
       this.InitAdvice(this._index);
     }
   }
@@ -61,7 +60,7 @@ public class AdviceMessageBox : UIStateComponent
   public override void OnExit()
   {
     base.OnExit();
-    this.compositeDisposable.Dispose();
+    this.compositeDisposable?.Dispose();
   }
 
   private void InitAdvice(int index)

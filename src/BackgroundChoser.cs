@@ -93,9 +93,9 @@ public class BackgroundChoser : UI.UIStateComponent
     BackgroundDescription backgroundDescription = backgroundItem.BackgroundDescription;
     ObservableExtensions.Subscribe<UnblockState>(this.unblockCheckService.TryUnblock(false), (Action<UnblockState>) (state =>
     {
-      // Only Crystal or Watch results unlock and apply the background. Any other state does
+      // Only Buy or Watch results unlock and apply the background. Any other state does
       // nothing.
-      if (state != UnblockState.Crystal)
+      if (state != UnblockState.Buy)
       {
         if (state != UnblockState.Watch)
           return;

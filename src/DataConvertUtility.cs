@@ -227,8 +227,8 @@ public static class DataConvertUtility
 		RegisterConvertor(type, new Convertor
 		{
 			From = (o) => { return ((TimeSpan)o).TotalSeconds.ToString(CultureInfo.InvariantCulture); },
-			To = (o) => { long result; long.TryParse(o, out result);  return TimeSpan.FromSeconds(result);  },
-			InnerType = typeof(long),
+			To = (o) => { double result; double.TryParse(o, System.Globalization.NumberStyles.Float, CultureInfo.InvariantCulture, out result);  return TimeSpan.FromSeconds(result);  },
+			InnerType = typeof(double),
 		});
 
 		// Keyed on Color? rather than Color, so a lookup with typeof(Color) finds no converter.

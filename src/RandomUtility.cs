@@ -89,7 +89,7 @@ public static class RandomUtility
         int n = array.Length;
         for (int i = 0; i < n; i++)
         {
-            int j = UnityEngine.Random.Range(0, n);
+            int j = UnityEngine.Random.Range(i, n);
             T item = array[j];
             array[j] = array[i];
             array[i] = item;

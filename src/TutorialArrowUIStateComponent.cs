@@ -33,6 +33,7 @@ public class TutorialArrowUIStateComponent : UIStateComponent
 	public override void OnEnter()
 	{
 		base.OnEnter();
+		this.enableInputService.UnBlocked += Validate;
 	}
 
 	private void Validate(EnableInputService fake)
@@ -83,10 +84,13 @@ public class TutorialArrowUIStateComponent : UIStateComponent
 	IEnumerator ShowAfter(float time)
 	{
 		yield return new WaitForSeconds(time);
+		CheckTutorial(true);
 	}
 
 	public void CheckTutorial(bool isTutorial)
 	{
+		ShowNotTutorialGameObjects(isTutorial);
+		ShowTutorialGameObjects(isTutorial);
 	}
 
 	private void ShowNotTutorialGameObjects(bool isTutorial)
@@ -121,5 +125,6 @@ public class TutorialArrowUIStateComponent : UIStateComponent
 	public override void OnExit()
 	{
 		base.OnExit();
+		this.actions.ForEach(x => x.Reset());
 	}
 }

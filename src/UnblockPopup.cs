@@ -39,11 +39,11 @@ public class UnblockPopup : UIStateComponent
 		popup.Show();
 
 		// Emits whichever comes: purchase, video or the popup closing. Any result except Close
-		// also closes the popup.
+		// also closes the popup; the stream completes once the popup is closed and the result is in.
 		return Observable.Merge(
 			ClickAndBuyInApp(),
 			ClickAndShowVideo(),
-			popup.IsShown.Where(state => !state).Select(_ => UnblockState.Close))
+			popup.IsShown.Where(state => !state).Select(_ => UnblockState.Close).First())
 			.Do(state =>
 			{
 				if (state != UnblockState.Close)
@@ -54,16 +54,22 @@ public class UnblockPopup : UIStateComponent
 	IObservable<UnblockState> ClickAndBuyInApp()
 	{
 		// First click only. Later clicks are ignored until Show is called again.
-		var buyObservable = buyButton.OnClickAsObservable().First().SelectMany(click => BuyFullVersion(), (click, buyFullVersion) => buyFullVersion);
+		var buyObservable = FirstClick(buyButton).SelectMany(click => BuyFullVersion(), (click, buyFullVersion) => buyFullVersion);
 		return buyObservable;
 	}
 
 	IObservable<UnblockState> ClickAndShowVideo()
 	{
-		var watchAdObservable = adButton.OnClickAsObservable().First().SelectMany(click => ShowVideo(), (click, showVideo) => showVideo);
+		var watchAdObservable = FirstClick(adButton).SelectMany(click => ShowVideo(), (click, showVideo) => showVideo);
 
 
 		return watchAdObservable;
+	}
+
+	// The first click while the popup is shown; without one, the stream ends when the popup closes.
+	IObservable<bool> FirstClick(Button button)
+	{
+		return Observable.Merge(button.OnClickAsObservable().Select(_ => true), popup.IsShown.Where(state => !state)).First().Where(click => click);
 	}
 
 	IObservable<UnblockState> ShowVideo()

@@ -52,7 +52,7 @@ public static class Util
         {
             return null;
         }        
-        return string.Format("{0}-{1}-{2}-{3}", color.Value.r, color.Value.g, color.Value.b, color.Value.a);
+        return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}-{1}-{2}-{3}", color.Value.r, color.Value.g, color.Value.b, color.Value.a);
     }
     public static Color? DeserializeColor(string colorString)
     {
@@ -67,7 +67,8 @@ public static class Util
         {
             return default(Color?);
         }
-        return new Color(float.Parse(tokens[0]), float.Parse(tokens[1]), float.Parse(tokens[2]), float.Parse(tokens[3]));
+        var c = System.Globalization.CultureInfo.InvariantCulture;
+        return new Color(float.Parse(tokens[0], c), float.Parse(tokens[1], c), float.Parse(tokens[2], c), float.Parse(tokens[3], c));
 
     }
      

@@ -123,8 +123,7 @@ public class XmlStubWritter : IDataFieldVisitor
 			}
 		}
 
-		// Null here makes the data writer emit an empty element, since the null check lives only
-		// in the data writer's Visit.
+		// Null here makes the data writer emit an empty element.
 		return null;
 	}
 }

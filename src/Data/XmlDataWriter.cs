@@ -53,7 +53,7 @@ namespace Data
 		{
 			var convertor = DataConvertUtility.TryGetConvertor(type);
 
-			if (convertor != null)
+			if (convertor != null && value != null)
 			{
 				node.InnerText = convertor.From(value);
 			}

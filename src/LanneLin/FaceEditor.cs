@@ -22,13 +22,16 @@ namespace LanneLin {
         public Face Face {
             get { return this._face; }
             // Assigning a different face destroys the old one. The value is reparented under
-            // faceRoot at once.
+            // faceRoot at once; null (a code Deserialize rejects) leaves no face, so OnEnter
+            // builds the default one.
             set {
                 if (this._face && this._face != value) {
                     Object.Destroy(this._face.gameObject);
                 }
                 this._face = value;
-                this._face.transform.SetParent(this.faceRoot, false);
+                if (value) {
+                    this._face.transform.SetParent(this.faceRoot, false);
+                }
             }
         }
 

@@ -357,7 +357,7 @@ namespace Model
 
         public IObservable<Unit> StoreClothes(ClothesEntity clothesEntity, bool needCopy = true)
         {
-            var metastyleIds = clothesEntity.ActiveMetastyleIds.ToArray();
+            var metastyleIds = clothesEntity.ActiveMetastyleIds.Where(x => !string.IsNullOrEmpty(x)).ToArray();
             // Each metaslot of the garment needs exactly one active metastyle. Otherwise the call
             // fails with IllegalArgument.
             if (clothesEntity.ClothesInfo.Metaslots.Length != metastyleIds.Length)

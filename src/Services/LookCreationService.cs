@@ -137,6 +137,8 @@ namespace Services
                     .ChangeColor(FaceParts.Eyes, lookEntity.LookInfo.EyeColor.Value);
             }
             face.transform.SetParent(figureGO.transform, false);
+            // The figure blinks: FacePrefab's animator switches the eye frames drawn over the face.
+            Instantiate(FacePrefab, figureGO.transform).Init(figureData);
             return figureGO;
         }
 

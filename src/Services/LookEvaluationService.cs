@@ -31,14 +31,14 @@ namespace Services
             {
                 foreach (var tag in item.Tags)
                 {
-                    if (usedTag.ContainsKey(tag) == false)
-                        usedTag[tag] = 0;
-                    // A tag beginning with "-" lowers its own count, so an anti-tag met twice
-                    // scores -2 under its own key.
+                    // An anti-tag "-x" lowers the count of the tag "x".
+                    var key = isAntiTag(tag) ? tag.Substring(1) : tag;
+                    if (usedTag.ContainsKey(key) == false)
+                        usedTag[key] = 0;
                     if(isAntiTag(tag))
-                        usedTag[tag]--;
+                        usedTag[key]--;
                     else
-                        usedTag[tag]++;
+                        usedTag[key]++;
                 }
             }
 

@@ -268,8 +268,8 @@ namespace UI.Room
         {
             unblockCheckService.TryUnblock(true).Subscribe(success =>
             {
-                // Any result other than Fail unlocks the tile in place, without a rebuild.
-                if (success != UnblockState.Fail)
+                // A purchase or a watched video unlocks the tile in place, without a rebuild.
+                if (success == UnblockState.Buy || success == UnblockState.Watch)
                 {
                     _buttonBgRenderer.GetComponent<ButtonWithEvent>().Interactable = false;
                     unblockLabel.SetActive(false);

@@ -27,6 +27,12 @@ namespace UI.General.Buttons
             albumLookDrawer.Changed += x => OnChanged(button, button.CurrentState);
         }
 
+        // A destroyed button's filters leave the shared list, so a rebuilt album shows its looks.
+        private void OnDestroy()
+        {
+            filters.RemoveAll(x => ReferenceEquals(x.Target, this));
+        }
+
         private void OnFilterChanged(MultiStateButton button, int state)
         {
             OnChanged(button, state);

@@ -41,7 +41,7 @@ namespace UI.General.Buttons
             if (a != null)
             {
                 Protocol.WardrobeLookInfo b = x.Look.LookInfo as Protocol.WardrobeLookInfo;
-                if (b != null) return b.Likes.CompareTo(a.Likes);
+                if (b != null) return a.Likes.CompareTo(b.Likes);
             }
 
             return 0;
@@ -53,7 +53,7 @@ namespace UI.General.Buttons
             if (a != null)
             {
                 Protocol.WardrobeLookInfo b = x.Look.LookInfo as Protocol.WardrobeLookInfo;
-                if (b != null) return b.PublishTime.CompareTo(a.PublishTime);
+                if (b != null) return a.PublishTime.CompareTo(b.PublishTime);
             }
 
             return 0;
