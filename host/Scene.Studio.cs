@@ -30,7 +30,7 @@ public static partial class Scene
 	/// (popups), which resolves it before its first show. Prefabs (a slot button, a garment tile, the
 	/// atelier tile) sit under an inactive holder, as assets outside the scene.
 	/// </summary>
-	static void StudioScreen(UIState studio, Transform popups = null)
+	static void StudioScreen(UIState studio, Transform popups)
 	{
 		var ui = studio.transform.parent;
 		Atelier = Screen("AtelierUI", ui);
@@ -74,6 +74,7 @@ public static partial class Scene
 				"star", Prefab.Object("Star", star.transform).transform, "Animator", star.AddComponent<Animator>());
 		}
 
+		Prefab.Add<RememberStateAsPrevious>(studio.gameObject);
 		Slots = Prefab.Add<SlotUIStateComponent>(studio.gameObject, "slotPrefab", slot, "slotsParent", Prefab.Object("Slots", studio.transform).transform);
 		Prefab.Add<WardrobeClothesUIStateComponent>(studio.gameObject, "view", ClothesList, "AtelierState", Atelier);
 		Room = Prefab.Add<WardrobeLookConstructUIStateComponent>(studio.gameObject, "approveButton", Button("Approve", panel.transform), "EvaluationPopup", Evaluation,

@@ -121,7 +121,7 @@ public static partial class Scene
 		Login = Screen("Login", ui.transform);
 		Studio = Screen("Studio", ui.transform);
 		Prefab.Add<InitializationUI>(Login.gameObject, "nextState", Studio);
-		StudioScreen(Studio);
+		StudioScreen(Studio, popups.transform);
 
 		Service<ErrorMessageBoxService>("messageBox", messageBox, "awardMessageBox", award, "adviceMessageBox", advice, "loginState", Login);
 		Service<UpperPanelService>("_upperPanel", upperPanel);

@@ -61,7 +61,8 @@ namespace Model
 				{
 					var color = metaslot.Color;
 
-					if (color.HasValue)
+					// A metaslot coloured through the main one before it has an active style has no key.
+					if (color.HasValue && metaslot.ActiveMetastyleDataId != null)
 					{
 						// A later metaslot with the same active metastyle id overwrites an earlier
 						// colour.

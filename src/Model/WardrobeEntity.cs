@@ -355,6 +355,19 @@ namespace Model
             return LoadModel().Do(_ => { }).Select(x => Unit.Default);
         }
 
+        /// <summary>
+        /// Removes the custom garment from storage; looks that wore it find it no more and leave its
+        /// slot empty. An unknown id removes nothing, but storage is still saved and the model reloaded.
+        /// </summary>
+        public IObservable<Unit> DeleteClothes(Id clothesId)
+        {
+            var storedClothes = localStoreService.UserData.CustomClothesList.FirstOrDefault(x => x.Id == clothesId.GetLong());
+            if (storedClothes != null)
+                localStoreService.UserData.CustomClothesList = localStoreService.UserData.CustomClothesList.Remove(storedClothes);
+            localStoreService.UserData.Save();
+            return LoadModel().Do(_ => { }).Select(x => Unit.Default);
+        }
+
         public IObservable<Unit> StoreClothes(ClothesEntity clothesEntity, bool needCopy = true)
         {
             var metastyleIds = clothesEntity.ActiveMetastyleIds.Where(x => !string.IsNullOrEmpty(x)).ToArray();

@@ -512,9 +512,9 @@ namespace Services
             // no later choice applies.
             LanguageManager.Instance.LoadDefaultLanguage();
 
-			// When forcing English, the language found above is passed on directly.
+			// When forcing English, the language found above is used, or the default without one.
 			if (forceEnglish) {
-				LanguageManager.Instance.ChangeLanguage (firstEnglish);
+				LanguageManager.Instance.ChangeLanguage (firstEnglish != null ? firstEnglish.languageCode : LanguageManager.Instance.defaultLanguage);
 			} else {
 	            // Otherwise the device's system language is used if it is supported, and the
 	            // configured default if it is not.
@@ -531,14 +531,14 @@ namespace Services
         }
 
         /// <summary>
-        /// Only the hours, minutes and seconds of the span are used, each padded to two digits;
-        /// days are dropped, so 1 day 2:03:04 becomes "02:03:04". The translated template must hold
-        /// a {0} placeholder for this text.
+        /// The whole hours (days included), minutes and seconds of the span, each padded to two
+        /// digits, so 1 day 2:03:04 becomes "26:03:04". The translated template must hold a {0}
+        /// placeholder for this text.
         /// </summary>
         public string CanUnpublishMessage(TimeSpan timeSpan)
         {
             var localeTemplate = GetValue(CanUnpublishInKey);
-            var timeAsLocale = string.Format("{0:00}:{1:00}:{2:00}", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
+            var timeAsLocale = string.Format("{0:00}:{1:00}:{2:00}", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
             return string.Format(localeTemplate, timeAsLocale);
         }
 

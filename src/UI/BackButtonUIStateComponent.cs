@@ -35,8 +35,8 @@ namespace UI
 
     private void Update()
     {
-      // Escape is ignored while any popup is open.
-      if (!Input.GetKeyDown(KeyCode.Escape) || this.popupManager.Count != 0)
+      // Escape is ignored while any popup is open, or when it closed a popup this frame.
+      if (!Input.GetKeyDown(KeyCode.Escape) || this.popupManager.Count != 0 || this.popupManager.EscapeFrame == Time.frameCount)
         return;
       this.backButtonService.GoToPreviousState();
     }

@@ -92,10 +92,11 @@ namespace UI
 
         private void Update()
         {
-            // Each active popup runs this Update, so one Escape press can close several popups in
-            // a single frame.
-            if (Input.GetKeyDown(KeyCode.Escape) && this.popupManager.Count > 0)
+            // Each active popup runs this Update; the manager keeps the frame of the Escape press it
+            // used, so one press closes one popup.
+            if (Input.GetKeyDown(KeyCode.Escape) && this.popupManager.Count > 0 && this.popupManager.EscapeFrame != Time.frameCount)
             {
+                this.popupManager.EscapeFrame = Time.frameCount;
                 this.popupManager.Close();
             }
         }

@@ -23,6 +23,8 @@ namespace UI
 
         public Stack<Popup> Popups = new Stack<Popup>();
 
+        public int EscapeFrame;
+
         public int Count
         {
             get

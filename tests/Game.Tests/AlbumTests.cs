@@ -50,7 +50,6 @@ public class AlbumTests : GameTest
 		new XmlUserData { LastId = 10005, LookList = new[] { new WardrobeLookInfo { Id = new Id(0), DataId = "Figures/Figure58" },
 			Published(10001, 3, 2, 12, 13), locked, Published(10003, 20, 9, 14), Published(10004, 90, 4, 15) } }.Save();
 		Scene.Start();
-		Prefab.Add<RememberStateAsPrevious>(Scene.Studio.gameObject);
 		for (var i = 0; i < 100 && Scene.UI.CurrentState != Scene.Studio; i++)
 			EngineLoop.Step();
 		Assert.Same(Scene.Studio, Scene.UI.CurrentState);

@@ -72,9 +72,9 @@ public class AtelierTests : GameTest
 			"_buttonColor", Scene.Button("Color", view.transform), "_buttonTexture", Metaslot("Texture", view.transform), "_slotComponent", slots,
 			"_clothesViewItemPrefab", item.GetComponent<ClothesViewItem>(), "MetaslotButtonsContainer", (RectTransform)Prefab.Object("Metaslots", view.transform).transform,
 			"MetaslotButtonPrefab", Metaslot("Metaslot", prefabs));
-		foreach (var color in new[] { Color.red, Color.blue })
+		foreach (var color in new[] { new Color(1, 0, 0), new Color(0, 0, 1) })
 		{
-			var swatch = Scene.Button(color == Color.red ? "Red" : "Blue", picker.transform).gameObject;
+			var swatch = Scene.Button(color.r == 1 ? "Red" : "Blue", picker.transform).gameObject;
 			swatch.AddComponent<Image>().color = color;
 			Prefab.Add<ColorButton>(swatch, "_workshop", workshop);
 		}

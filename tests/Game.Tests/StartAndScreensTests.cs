@@ -119,6 +119,7 @@ public class StartAndScreensTests : GameTest
 	[Fact]
 	public void ALoadingFailureShowsTheErrorAndTheScreenStays()
 	{
+		// A broken data file: the wardrobe finds no figure for the current look, and loading throws.
 		Scene.Start();
 		Prefab.Set(Get<IDataService>(), "DataXml", new TextAsset("<data>"));
 		EngineLoop.RunSeconds(0.5f);

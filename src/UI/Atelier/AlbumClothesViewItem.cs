@@ -90,7 +90,7 @@ namespace UI.Atelier
         /// </summary>
         private void DeleteClothes()
         {
-            wardrobeObserver.Entity.StoreClothes(ClothesEntity, true)
+            wardrobeObserver.Entity.DeleteClothes(ClothesEntity.ClothesInfo.Id)
                 .Subscribe(_ => { },
                     e =>
                     {
@@ -106,9 +106,13 @@ namespace UI.Atelier
                     });
         }
 
+        /// <summary>
+        /// The garment opens in the atelier, to be edited there (as a studio tile's atelier button does).
+        /// </summary>
         private void ShowItemDetails()
         {
             ui.GoToState(_atelierUIState);
+            _atelierUIState.GetComponent<AtelierUI>().ClothesEntity = ClothesEntity;
         }
     }
 }

@@ -38,6 +38,7 @@ namespace UI.Atelier
         [FromRegistry] private Services.LocalStoreService localStoreService;
         [FromThis] private SlotUIStateComponent slotUIStateComponent;
 
+        // The workshop's OK button: its handler there stores, so one click stores once.
         [SerializeField] private ButtonWithEvent _buttonOk;
 
         private ClothesEntity _clothesEntity;
@@ -46,8 +47,6 @@ namespace UI.Atelier
         {
             base.OnEnter();
             _workshopView.Show();
-
-            _buttonOk.JustClicked += StoreClothes;
 
             // The ad shown on entry is hidden on exit, with the numeric flags passed straight to
             // Appodeal.
@@ -58,7 +57,6 @@ namespace UI.Atelier
         {
             base.OnExit();
 
-            _buttonOk.JustClicked -= StoreClothes;
             ClothesEntity = null;
 
             Appodeal.hide(60);

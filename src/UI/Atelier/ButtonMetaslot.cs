@@ -85,10 +85,9 @@ namespace UI.Atelier
             }
             else
             {
-                // For new clothes the index starts at the main style and OnClick immediately
-                // advances it by one; with no main style, FindIndex gives -1 and OnClick wraps to
-                // 0.
-                _currentMetastyleIndex = _metastyleDataList.FindIndex(x => x.IsMain);
+                // For new clothes the index starts just before the main style, so OnClick lands on
+                // it; with no main style, -2 wraps to 0.
+                _currentMetastyleIndex = _metastyleDataList.FindIndex(x => x.IsMain) - 1;
                 OnClick();
                 UpdateColor(Color.white);
             }

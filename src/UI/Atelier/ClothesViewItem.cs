@@ -38,6 +38,8 @@ namespace UI.Atelier
 
 		private void OnClicked()
 		{
+            // An edited garment that is left for another one goes back to how it was picked.
+            _workshop.ResetClothes();
             _workshop.ClothesEntity = _clothesEntity;
 		}
 
@@ -56,8 +58,6 @@ namespace UI.Atelier
 		{
             _workshop = workshop;
             _clothesEntity = clothesEntity;
-
-		    _workshop.ResetClothes();
 
 			var clothesData = clothesEntity.Data;
 		    var wardrobeClothes = new WardrobeClothesInfo

@@ -295,10 +295,11 @@ namespace UI.Atelier
 
     public void ResetClothes()
     {
-      // Without a snapshot, which exists only in edit mode, there is nothing to restore.
+      // Without a snapshot, which exists only in edit mode, there is nothing to restore. A copy goes
+      // back, so the snapshot stays as it was for the next cancel.
       if (ClothesEntity == null || !IsEditMode)
         return;
-      ClothesEntity.ClothesInfo = _previousState;
+      ClothesEntity.ClothesInfo = _previousState.Copy();
     }
 
     private void OnHideClothesList()

@@ -31,9 +31,9 @@ namespace UI.Login
             base.OnEnter();
             // The own user is created before the model is loaded.
             ModelUtility.CreateOwnUser();
-            // Only completion moves on to the next state. An error shows a message and stays in
-            // this state.
-            wardrobeObserver.Entity.LoadModel().Subscribe(
+            // Only completion moves on to the next state. An error, also one thrown while loading,
+            // shows a message and stays in this state.
+            Observable.Return(Unit.Default).SelectMany(_ => wardrobeObserver.Entity.LoadModel(), (_, x) => x).Subscribe(
                         _ =>
                         {
                         },
