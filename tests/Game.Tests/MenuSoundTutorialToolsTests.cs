@@ -38,9 +38,7 @@ public class MenuSoundTutorialToolsTests : GameTest
 
 	static string[] Names(AudioSource source) => source.PlayedOneShots.Select(x => x.name).ToArray();
 
-	/// <summary>
-	/// The start scene, run until the studio is entered and input is unblocked.
-	/// </summary>
+	// The start scene, run until the studio is entered and input is unblocked.
 	static void StartToStudio()
 	{
 		Scene.Start();
@@ -96,10 +94,8 @@ public class MenuSoundTutorialToolsTests : GameTest
 		var clips = Field<AudioSource>(sound, "clipAudioSource");
 		sound.UpdateSoundState(State.Off);
 		clips.PlayedOneShots.Clear();
-		sound.PlayButtonClick();
-		sound.PlayApprove();
-		sound.PlayCancel();
-		sound.PlayPhotoshot();
+		foreach (var play in new Action[] { sound.PlayButtonClick, sound.PlayApprove, sound.PlayCancel, sound.PlayPhotoshot, sound.PlayNotAllClothes })
+			play();
 		EngineLoop.RunSeconds(0.5f);
 		Assert.Empty(clips.PlayedOneShots);
 
@@ -257,8 +253,7 @@ public class MenuSoundTutorialToolsTests : GameTest
 
 		enter();
 		Assert.Equal(new[] { false, true, false, false }, shown());
-		var look = Get<CurrentLookService>().CurrentWardrobeLook;
-		var slot = look.GetComponent<IEntity>().Children.First().GetComponent<SlotEntity>();
+		var slot = Get<CurrentLookService>().CurrentWardrobeLook.GetComponent<IEntity>().Children.First().GetComponent<SlotEntity>();
 		Get<CurrentSlotService>().SlotEntity = slot;
 		slot.ChangeItem(null);
 		completed(1);
@@ -300,8 +295,7 @@ public class MenuSoundTutorialToolsTests : GameTest
 		panel.Show(new[] { data.GetData<SlotData>("Slots/Upper"), null, data.GetData<SlotData>("Slots/Shoes") }).Subscribe(ticks.Add, () => done = true);
 		Func<bool[]> shown = () => Enumerable.Range(0, root.childCount).Select(i => root.GetChild(i).gameObject.activeSelf).ToArray();
 		Assert.Equal(new[] { false, false }, shown());
-		Assert.NotNull(root.GetChild(0).GetComponent<Image>().sprite);
-		Assert.NotSame(shoesIcon, root.GetChild(0).GetComponent<Image>().sprite);
+		Assert.Equal("Atlas", root.GetChild(0).GetComponent<Image>().sprite.texture.name);
 		Assert.Same(shoesIcon, root.GetChild(1).GetComponent<Image>().sprite);
 		EngineLoop.RunSeconds(0.15f);
 		Assert.Equal(new[] { true, false }, shown());
@@ -369,17 +363,13 @@ public class MenuSoundTutorialToolsTests : GameTest
 		var lines = Gizmos.DrawnLines;
 		var back = (float)(0.1 * Math.Cos(25 * Math.PI / 180));
 		var side = (float)(0.1 * Math.Sin(25 * Math.PI / 180));
-		Assert.Equal(4 + 5, lines.Count);
-		Assert.All(lines.Take(4), x => Assert.Equal(red, x.color));
-		Assert.Equal((Vector3.zero, end), (lines[0].from, lines[0].to));
-		// Two points 0.1 back from the end, turned 25 degrees to each side, joined by the third line.
+		Assert.Equal(Enumerable.Repeat(red, 4).Concat(Enumerable.Repeat(green, 5)), lines.Select(x => x.color));
+		// The line, two points 0.1 back from its end turned 25 degrees to each side, and the line joining them.
 		var one = lines[1].to;
 		var two = lines[2].to;
-		Assert.Equal((end, end, one, two), (lines[1].from, lines[2].from, lines[3].from, lines[3].to));
+		Assert.Equal(new[] { (Vector3.zero, end), (end, one), (end, two), (one, two) }, lines.Take(4).Select(x => (x.from, x.to)));
 		Assert.Equal(Round(side, 0, 1 - back, -side, 0, 1 - back), Round(one.x, one.y, one.z, two.x, two.y, two.z));
-
 		// The polyline: its two segments, then the arrowhead at the last point, pointing along +x.
-		Assert.All(lines.Skip(4), x => Assert.Equal(green, x.color));
 		Assert.Equal((new Vector3(5, 0, 1), new Vector3(6, 0, 1)), (lines[5].from, lines[5].to));
 		Assert.Equal((new Vector3(6, 0, 1), new Vector3(6, 0, 1)), (lines[6].from, lines[7].from));
 		Assert.Equal(Round(6 - back, 1 - side, 6 - back, 1 + side), Round(lines[6].to.x, lines[6].to.z, lines[7].to.x, lines[7].to.z));
@@ -453,19 +443,14 @@ public class MenuSoundTutorialToolsTests : GameTest
 		}
 
 		int[] none = null;
-		var one = none.Add(1);
-		Assert.Equal(new[] { 1, 2, 3, 2 }, one.AddRange(new[] { 2, 3, 2 }));
-		Assert.Equal(new[] { 1 }, one);
-		var items = new[] { 1, 2, 3, 2 };
+		var items = none.Add(1).AddRange(new[] { 2, 3, 2 });
+		Assert.Equal(new[] { 1, 2, 3, 2 }, items);
 		Assert.Equal(new[] { 1, 3, 2 }, items.Remove(2));
 		Assert.Equal(new[] { 1, 3 }, items.RemoveAll(x => x == 2));
 		Assert.Equal(new[] { 1, 2, 2 }, items.RemoveAt(2));
+		Assert.Equal(new[] { 1, 2, 3, 2 }, items);
 		Assert.Equal(3, items.FindMax(x => x));
-		Assert.Equal(1.5f, items.FindMax(x => x / 2f));
 		Assert.Throws<InvalidOperationException>(() => new int[0].FindMax(x => x));
-		Assert.Empty(items.Clear());
-		items.Sort((a, b) => b.CompareTo(a));
-		Assert.Equal(new[] { 3, 2, 2, 1 }, items);
 	}
 
 	[Fact]

@@ -316,12 +316,12 @@ namespace UI.Atelier
 
     private void OnButtonColorClick()
     {
-      // When locked, an unlock is tried. If it completes, the handler runs again and then opens
-      // the picker, or tries once more if it is still locked.
+      // When locked, an unlock is tried. Once it completes the picker opens if it is unlocked now;
+      // still locked, the popup stays closed (asking again would reopen it without end).
       if (unblockCheckService.IsUnlocked)
         _colorPicker.gameObject.SetActive(true);
       else
-        unblockCheckService.TryUnblock(true).Subscribe<UnblockState>((Action<UnblockState>) (_ => {}), (Action<Exception>) (e => errorMessageBoxService.Show(e)), (Action) (() => OnButtonColorClick()));
+        unblockCheckService.TryUnblock(true).Subscribe<UnblockState>((Action<UnblockState>) (_ => {}), (Action<Exception>) (e => errorMessageBoxService.Show(e)), (Action) (() => _colorPicker.gameObject.SetActive(unblockCheckService.IsUnlocked)));
     }
   }
 }
