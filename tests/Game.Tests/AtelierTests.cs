@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Data;
@@ -268,6 +267,7 @@ public class AtelierTests : GameTest
 		// Back puts them back, again after further edits.
 		ToAlbum();
 		Click(AlbumItems[0]);
+		clothes = atelier.ClothesEntity;
 		Click(Metaslots[0]);
 		Click(Button(workshop, "Back"));
 		Assert.Equal(new[] { "top_body_striped", "top_collar_v" }, Styles(clothes));
@@ -282,12 +282,15 @@ public class AtelierTests : GameTest
 	{
 		SaveCustomTop();
 		Studio();
+		var dress = Wardrobe.ClothesInventory.Items.Single(x => x.Data.Id == "Clothes/studio_dress");
+		Get<CurrentLookService>().CurrentWardrobeLook.SetClothesEntity(dress);
 		Enter();
 		Click(Pick("Bottom")[0]);
 		Click(Metaslots[0]);
 		Click(Button(Scene.Atelier, "Ok"));
 		Assert.Same(Scene.Studio, Scene.UI.CurrentState);
-		// One click, one new design, worn and among the wardrobe's garments.
+		// One click, one new design, worn (the dress that hides its slot taken off) and among the wardrobe's garments.
+		Assert.Equal(Id.Empty, Worn("Upper"));
 		Assert.Equal(new long[] { 10000, 10001 }, Stored.Select(x => x.Id));
 		var skirt = Stored[1].MetaslotList.Single();
 		Assert.Equal("Metastyles/atelier_skirt_long", skirt.ActiveMetastyleDataId);

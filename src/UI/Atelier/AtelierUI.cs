@@ -87,11 +87,12 @@ namespace UI.Atelier
                         enableInputService.RemoveBlocker(this);
 
                         // After saving, the clothes are put on the current look, and any item
-                        // returned by CanSuitUp is taken off before returning to the studio.
+                        // returned by CanSuitUp is taken off before returning to the studio. It is
+                        // looked for among all the wardrobe's garments, not the atelier's alone.
                         var look = currentLookService.CurrentWardrobeLook;
                         look.SetClothesEntity(ClothesEntity);
 
-                        var suitUpClothes = look.CanSuitUp(ClothesEntity, currentClothesInventoryService.Current.Items);
+                        var suitUpClothes = look.CanSuitUp(ClothesEntity, wardrobeObserver.Entity.ClothesInventory.Items);
                         if (suitUpClothes != null)
                         {
                             look.RemoveClothes(suitUpClothes);

@@ -87,7 +87,7 @@ namespace UI.Atelier
             {
                 // For new clothes the index starts just before the main style, so OnClick lands on
                 // it; with no main style, -2 wraps to 0.
-                _currentMetastyleIndex = _metastyleDataList.FindIndex(x => x.IsMain);
+                _currentMetastyleIndex = _metastyleDataList.FindIndex(x => x.IsMain) - 1;
                 OnClick();
                 UpdateColor(Color.white);
             }
