@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -15,7 +14,21 @@ public static class Program
 			EngineLoop.Step();
 		EngineLoop.Run(20);
 		Debug.Log("Entered: " + Scene.UI.CurrentState);
+		foreach (Transform child in Scene.Studio.transform)
+			if (child.name == "LookParent")
+				Print(child, "");
 		EngineLoop.Quit();
 		return Scene.UI.CurrentState == Scene.Studio ? 0 : 1;
+	}
+
+	/// <summary>
+	/// The drawn look: its objects as the hierarchy holds them, in draw order.
+	/// </summary>
+	static void Print(Transform transform, string indent)
+	{
+		Debug.Log(indent + transform.name);
+		foreach (Transform child in transform)
+			if (child.gameObject.activeSelf)
+				Print(child, indent + "  ");
 	}
 }
