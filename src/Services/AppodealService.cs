@@ -10,17 +10,5 @@ namespace Services
 	{
 		public event Action VideoFinished;
 		public event Action VideoFailed;
-
-		// Called back by the ad SDK when a rewarded video has been watched to the end.
-		public void OnVideoFinished()
-		{
-			VideoFinished.Dispatch();
-		}
-
-		// Called back by the ad SDK when a rewarded video could not be shown.
-		public void OnVideoFailed()
-		{
-			VideoFailed.Dispatch();
-		}
 	}
 }
