@@ -10,8 +10,7 @@ public static class Program
 	public static int Main()
 	{
 		Scene.Start();
-		for (var frame = 0; frame < 3000 && Scene.UI.CurrentState != Scene.Studio; frame++)
-			EngineLoop.Step();
+		Scene.RunToStudio();
 		EngineLoop.Run(20);
 		Debug.Log("Entered: " + Scene.UI.CurrentState);
 		foreach (Transform child in Scene.Studio.transform)

@@ -140,6 +140,16 @@ public static partial class Scene
 		ui.SetActive(true);
 	}
 
+	/// <summary>
+	/// Runs the player loop until the studio screen is entered, or a minute of game time has passed.
+	/// </summary>
+	public static bool RunToStudio()
+	{
+		for (var frame = 0; frame < 3000 && UI.CurrentState != Studio; frame++)
+			EngineLoop.Step();
+		return UI.CurrentState == Studio;
+	}
+
 	static GameSound Sound(string name, bool phrase = false)
 	{
 		return new GameSound { Clip = new AudioClip { name = name }, IsPhrase = phrase };

@@ -50,8 +50,7 @@ public class AlbumTests : GameTest
 		new XmlUserData { LastId = 10005, LookList = new[] { new WardrobeLookInfo { Id = new Id(0), DataId = "Figures/Figure58" },
 			Published(10001, 3, 2, 12, 13), locked, Published(10003, 20, 9, 14), Published(10004, 90, 4, 15) } }.Save();
 		Scene.Start();
-		for (var i = 0; i < 100 && Scene.UI.CurrentState != Scene.Studio; i++)
-			EngineLoop.Step();
+		Scene.RunToStudio();
 		Assert.Same(Scene.Studio, Scene.UI.CurrentState);
 		wardrobe = Registry.GetService<WardrobeObserver>().Entity;
 		current = Registry.GetService<CurrentLookService>().CurrentWardrobeLook;

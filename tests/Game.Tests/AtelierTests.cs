@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Data;
 using Model;
 using Protocol;
@@ -99,8 +98,7 @@ public class AtelierTests : GameTest
 		Unibiller.ResetForTest();
 		Scene.Start();
 		Build();
-		for (var i = 0; i < 100 && Scene.UI.CurrentState != Scene.Studio; i++)
-			EngineLoop.Step();
+		Scene.RunToStudio();
 		EngineLoop.RunSeconds(0.5f);
 	}
 
@@ -231,7 +229,7 @@ public class AtelierTests : GameTest
 		Assert.Null(TopPopup);
 		Assert.False(picker.activeSelf);
 
-		Unibiller.MarkBoughtForTest((string)typeof(InAppService).GetField("AndroidInAppId", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Get<InAppService>()));
+		Unibiller.MarkBoughtForTest(Prefab.Get<string>(Get<InAppService>(), "AndroidInAppId"));
 		Click(Button(workshop, "Color"));
 		Assert.True(picker.activeSelf);
 		// The swatch goes to the metaslot last used: the collar; the main body keeps its colour.

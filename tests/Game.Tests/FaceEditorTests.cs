@@ -34,8 +34,7 @@ public class FaceEditorTests : GameTest
 		Scene.Start();
 		lookCreation = Registry.GetService<LookCreationService>();
 		faces = lookCreation.ItemManager;
-		for (var i = 0; i < 100 && Scene.UI.CurrentState != Scene.Studio; i++)
-			EngineLoop.Step();
+		Scene.RunToStudio();
 		Assert.Same(Scene.Studio, Scene.UI.CurrentState);
 		look = Registry.GetService<CurrentLookService>().CurrentWardrobeLook;
 	}

@@ -30,8 +30,6 @@ public class MenuSoundTutorialToolsTests : GameTest
 {
 	static T Get<T>() where T : class => Registry.GetService<T>();
 
-	static T Field<T>(object target, string name) => (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-
 	static Sprite Sprite(string name) => UnityEngine.Sprite.Create(new Texture2D(1, 1) { name = name }, new Rect(0, 0, 1, 1), Vector2.zero);
 
 	static float[] Round(params float[] values) => values.Select(x => (float)Math.Round(x, 4)).ToArray();
@@ -42,8 +40,7 @@ public class MenuSoundTutorialToolsTests : GameTest
 	static void StartToStudio()
 	{
 		Scene.Start();
-		for (var i = 0; i < 200 && Scene.UI.CurrentState != Scene.Studio; i++)
-			EngineLoop.Step();
+		Scene.RunToStudio();
 		EngineLoop.RunSeconds(0.5f);
 	}
 
@@ -54,8 +51,8 @@ public class MenuSoundTutorialToolsTests : GameTest
 	{
 		StartToStudio();
 		var sound = Get<SoundService>();
-		var music = Field<AudioSource>(sound, "musicAudioSource");
-		var clips = Field<AudioSource>(sound, "clipAudioSource");
+		var music = Prefab.Get<AudioSource>(sound, "musicAudioSource");
+		var clips = Prefab.Get<AudioSource>(sound, "clipAudioSource");
 		Assert.Equal(State.SoundAndMusic, sound.CurrentState);
 		Assert.True(music.isPlaying);
 
@@ -83,7 +80,7 @@ public class MenuSoundTutorialToolsTests : GameTest
 		EngineLoop.Reset();
 		StartToStudio();
 		Assert.Equal(State.Off, Get<SoundService>().CurrentState);
-		Assert.False(Field<AudioSource>(Get<SoundService>(), "musicAudioSource").isPlaying);
+		Assert.False(Prefab.Get<AudioSource>(Get<SoundService>(), "musicAudioSource").isPlaying);
 	}
 
 	[Fact]
@@ -91,7 +88,7 @@ public class MenuSoundTutorialToolsTests : GameTest
 	{
 		StartToStudio();
 		var sound = Get<SoundService>();
-		var clips = Field<AudioSource>(sound, "clipAudioSource");
+		var clips = Prefab.Get<AudioSource>(sound, "clipAudioSource");
 		sound.UpdateSoundState(State.Off);
 		clips.PlayedOneShots.Clear();
 		foreach (var play in new Action[] { sound.PlayButtonClick, sound.PlayApprove, sound.PlayCancel, sound.PlayPhotoshot, sound.PlayNotAllClothes })
@@ -139,7 +136,7 @@ public class MenuSoundTutorialToolsTests : GameTest
 		Assert.True(settings.gameObject.activeSelf);
 		ExecuteEvents.Click(like.gameObject);
 		Assert.Equal(new[] { "market://details?id=com.example.app/" }, Application.OpenedUrls);
-		ExecuteEvents.Click(Field<List<ButtonWithEvent>>(settings.GetComponent<Popup>(), "closeButtons")[0].gameObject);
+		ExecuteEvents.Click(Prefab.Get<List<ButtonWithEvent>>(settings.GetComponent<Popup>(), "closeButtons")[0].gameObject);
 		Assert.Equal(0, popups.Count);
 
 		EngineLoop.Step();

@@ -51,11 +51,6 @@ public class StartAndScreensTests : GameTest
 		return Registry.GetService<T>();
 	}
 
-	static T Field<T>(object target, string name)
-	{
-		return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-	}
-
 	/// <summary>
 	/// The start scene, run until the studio is entered and input is unblocked again.
 	/// </summary>
@@ -90,7 +85,7 @@ public class StartAndScreensTests : GameTest
 		var component = Prefab.Add<ButtonNavigateUIStateComponent>(from.gameObject);
 		var pair = Activator.CreateInstance(typeof(ButtonNavigateUIStateComponent).GetNestedType("ButtonStatePair", BindingFlags.NonPublic), true);
 		Prefab.Set(pair, "Button", button, "TargetState", to);
-		Field<IList>(component, "Buttons").Add(pair);
+		Prefab.Get<IList>(component, "Buttons").Add(pair);
 	}
 
 	[Fact]
@@ -125,7 +120,7 @@ public class StartAndScreensTests : GameTest
 		EngineLoop.RunSeconds(0.5f);
 		Assert.Same(Scene.Login, Scene.UI.CurrentState);
 		Assert.Equal("MessageBox", Get<PopupManager>().Popups.Peek().name);
-		Assert.Equal("Sequence contains no elements", Field<Text>(Popup("MessageBox").GetComponent<MessageBox>(), "Description").text);
+		Assert.Equal("Sequence contains no elements", Prefab.Get<Text>(Popup("MessageBox").GetComponent<MessageBox>(), "Description").text);
 		Assert.False(Get<EnableInputService>().IsBlocked);
 	}
 
@@ -147,7 +142,7 @@ public class StartAndScreensTests : GameTest
 		var toAlbum = Scene.Button("ToAlbum", menu.transform);
 		Navigate(menu, toAlbum, album);
 		var input = Get<EnableInputService>();
-		var panel = Field<UpperPanel>(Get<UpperPanelService>(), "_upperPanel");
+		var panel = Prefab.Get<UpperPanel>(Get<UpperPanelService>(), "_upperPanel");
 
 		Scene.UI.GoToState(menu);
 		EngineLoop.RunSeconds(0.3f);
@@ -194,7 +189,7 @@ public class StartAndScreensTests : GameTest
 		Assert.False(award.Interactable);
 		Assert.True(box.Interactable);
 
-		Click(Field<List<ButtonWithEvent>>(box, "closeButtons")[0]);
+		Click(Prefab.Get<List<ButtonWithEvent>>(box, "closeButtons")[0]);
 		Assert.Equal(new[] { award }, manager.Popups);
 		Assert.False(box.gameObject.activeSelf);
 		Assert.True(award.Interactable);
@@ -224,8 +219,8 @@ public class StartAndScreensTests : GameTest
 		var errors = Get<ErrorMessageBoxService>();
 		var manager = Get<PopupManager>();
 		var box = Popup("MessageBox").GetComponent<MessageBox>();
-		Text title = Field<Text>(box, "Title"), text = Field<Text>(box, "Description");
-		var ok = Field<List<ButtonWithEvent>>(box, "AcceptButtons")[0];
+		Text title = Prefab.Get<Text>(box, "Title"), text = Prefab.Get<Text>(box, "Description");
+		var ok = Prefab.Get<List<ButtonWithEvent>>(box, "AcceptButtons")[0];
 		Func<Vector2> pivot = () => ((RectTransform)text.transform).pivot;
 		Func<int> relogins = () => Log.Count(x => x == "Log: Analytics: Screen Studio -> Login");
 
@@ -275,7 +270,7 @@ public class StartAndScreensTests : GameTest
 		var question = confirm.GetComponent<ConfirmBuyPopup>();
 		var answers = new List<bool>();
 		Get<ConfirmationPopupService>().Init("Buy", "Sure?", null, Price.Crystal(5)).Subscribe(answers.Add);
-		Assert.Equal(new[] { "Buy", "Sure?", "5" }, new[] { question.Title.text, question.Description.text, Field<Text>(Field<object>(question, "counterText"), "text").text });
+		Assert.Equal(new[] { "Buy", "Sure?", "5" }, new[] { question.Title.text, question.Description.text, Prefab.Get<Text>(Prefab.Get<object>(question, "counterText"), "text").text });
 		Click(question.AcceptButtons[0]);
 		Assert.True(confirm.gameObject.activeSelf);
 		Get<ConfirmationPopupService>().Close();
@@ -342,7 +337,7 @@ public class StartAndScreensTests : GameTest
 	{
 		Start();
 		var input = Get<EnableInputService>();
-		var overlay = Field<GameObject>(input, "enableInputObject");
+		var overlay = Prefab.Get<GameObject>(input, "enableInputObject");
 		int blocked = 0, unblocked = 0;
 		input.Blocked += _ => blocked++;
 		input.UnBlocked += _ => unblocked++;

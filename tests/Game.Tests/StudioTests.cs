@@ -35,8 +35,7 @@ public class StudioTests : GameTest
 	static void Studio()
 	{
 		Scene.Start();
-		for (var i = 0; i < 100 && Scene.UI.CurrentState != Scene.Studio; i++)
-			EngineLoop.Step();
+		Scene.RunToStudio();
 		EngineLoop.RunSeconds(0.5f);
 	}
 
@@ -204,7 +203,7 @@ public class StudioTests : GameTest
 		Assert.Same(Scene.Evaluation.GetComponent<Popup>(), TopPopup);
 		Assert.Equal(new[] { "-", "-", "default_underwear", "studio_shirt" }, Drawn(Scene.Evaluation));
 		Assert.True(Scene.Evaluation.GetComponent<Animator>().IsTriggerSet("Flash"));
-		var clips = (AudioSource)typeof(SoundService).GetField("clipAudioSource", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Service<SoundService>());
+		var clips = Prefab.Get<AudioSource>(Service<SoundService>(), "clipAudioSource");
 		Assert.Equal(new[] { "Photoshot", "Photoshot2" }, clips.PlayedOneShots.Select(x => x.name).Where(x => x.StartsWith("Photo")));
 
 		// With no current look the store fails: the error is shown and Approve works again.

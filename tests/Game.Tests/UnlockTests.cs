@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Services;
 using UI;
 using UI.Atelier;
@@ -28,8 +27,8 @@ public class UnlockTests : GameTest
 	{
 		Unibiller.ResetForTest();
 		Scene.Start();
-		for (var frame = 0; toStudio && frame < 3000 && Scene.UI.CurrentState != Scene.Studio; frame++)
-			EngineLoop.Step();
+		if (toStudio)
+			Scene.RunToStudio();
 		unblock = Get<UnblockCheckService>();
 		popups = Get<PopupManager>();
 	}
@@ -41,7 +40,7 @@ public class UnlockTests : GameTest
 
 	static string FullVersionId
 	{
-		get { return (string)typeof(InAppService).GetField("AndroidInAppId", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Get<InAppService>()); }
+		get { return Prefab.Get<string>(Get<InAppService>(), "AndroidInAppId"); }
 	}
 
 	string Top
