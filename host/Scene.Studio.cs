@@ -46,14 +46,14 @@ public static partial class Scene
 		var background = Button("Background", tile.transform);
 		var blocked = Prefab.Object("Blocked", tile.transform, false);
 		Prefab.Add<WardrobeClothesViewItem>(tile, "EditButton", Button("Edit", tile.transform), "_buttonBgRenderer", background.gameObject.AddComponent<Image>(),
-			"_checkImage", Prefab.Add<Image>("Check", tile.transform), "_suitUpButton", Prefab.Object("SuitUp", tile.transform),
+			"_checkImage", Prefab.Add<Image>(Prefab.Object("Check", tile.transform, false)), "_suitUpButton", Prefab.Object("SuitUp", tile.transform),
 			"itemParent", Prefab.Object("Item", tile.transform).transform, "shopButton", Button("Buy", tile.transform), "atelierButton", Button("Atelier", tile.transform),
 			"itemBlockView", Prefab.Add<ItemBlockView>(blocked, "blockedByParent", Prefab.Object("BlockedBy", blocked.transform).transform),
 			"unblockLabel", Prefab.Object("Locked", tile.transform));
 
 		var atelierTile = Button("AtelierTile", prefabs);
-		Prefab.Add<AtelierDefaultItem>(atelierTile.gameObject, "_thereIsCustomClothes", Prefab.Add<LocalizedText>(Text("CustomClothes", atelierTile.transform).gameObject),
-			"_thereIsNoCustomClothes", Prefab.Add<LocalizedText>(Text("NoCustomClothes", atelierTile.transform).gameObject));
+		Prefab.Add<AtelierDefaultItem>(atelierTile.gameObject, "_thereIsCustomClothes", Prefab.Add<LocalizedText>(Text("CustomClothes", atelierTile.transform).gameObject, "localizedKey", "#Atelier.CustomClothes"),
+			"_thereIsNoCustomClothes", Prefab.Add<LocalizedText>(Text("NoCustomClothes", atelierTile.transform).gameObject, "localizedKey", "#Atelier.NoCustomClothes"));
 
 		var lookParent = Prefab.Object("LookParent", studio.transform).transform;
 		var panel = Prefab.Object("Buttons", studio.transform);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Impls;
 using Services;
 using UI;
@@ -92,7 +93,9 @@ public static partial class Scene
 
 		var popups = Prefab.Object("PopupManager", null, false);
 		var messageBox = Popup<MessageBox>("MessageBox", popups.transform);
-		Prefab.Set(messageBox, "AcceptButtons", new List<ButtonWithEvent> { Button("Ok", messageBox.transform) },
+		var ok = Button("Ok", messageBox.transform);
+		Prefab.Get<List<ButtonWithEvent>>(messageBox.GetComponent<Popup>(), "closeButtons").Add(ok);
+		Prefab.Set(messageBox, "AcceptButtons", new List<ButtonWithEvent> { ok },
 			"Title", Text("Title", messageBox.transform), "Description", Text("Description", messageBox.transform));
 		var award = Popup<AwardMessageBox>("AwardMessageBox", popups.transform);
 		Prefab.Set(award, "scoreLayout", Prefab.Object("Score", award.transform), "crystalLayout", Prefab.Object("Crystals", award.transform),
@@ -101,6 +104,7 @@ public static partial class Scene
 		var advice = Popup<AdviceMessageBox>("AdviceMessageBox", popups.transform);
 		Prefab.Set(advice, "NextButton", Prefab.Add<Button>("Next", advice.transform), "PrevButton", Prefab.Add<Button>("Prev", advice.transform),
 			"YesButton", Prefab.Add<Button>("Yes", advice.transform), "icon", Prefab.Add<Image>("Icon", advice.transform), "message", Text("Message", advice.transform));
+		advice.AdviceInfos.AddRange(new[] { "#Advice.Slots", "#Advice.Atelier", "#Advice.Album" }.Select(key => new AdviceMessageBox.AdviceInfo { LocalizationKey = key, Icon = Resources.Load<Sprite>("Atlas") }));
 		var confirm = Popup<ConfirmBuyPopup>("ConfirmBuyPopup", popups.transform);
 		Prefab.Set(confirm, "AcceptButtons", new List<ButtonWithEvent> { Button("Yes", confirm.transform) },
 			"DeclineButtons", new List<ButtonWithEvent> { Button("No", confirm.transform) }, "Title", Text("Title", confirm.transform),

@@ -158,8 +158,6 @@ public class MenuSoundTutorialToolsTests : GameTest
 		StartToStudio();
 		var popups = Get<PopupManager>();
 		var advice = popups.GetComponentInChildren<AdviceMessageBox>(true);
-		var keys = new[] { "Tip.First", "Tip.Second", "Tip.Third" };
-		advice.AdviceInfos.AddRange(keys.Select(x => new AdviceMessageBox.AdviceInfo { LocalizationKey = x }));
 		var menu = Scene.Screen("MainMenu", Scene.UI.transform);
 		var tips = Prefab.Add<ShowAdviceUI>(menu.gameObject);
 		Action enterMenu = () =>
@@ -174,10 +172,10 @@ public class MenuSoundTutorialToolsTests : GameTest
 		while (advice.PrevButton.gameObject.activeSelf)
 			ExecuteEvents.Click(advice.PrevButton.gameObject);
 		Assert.Equal(0, advice.Index);
-		Assert.Equal("Tip.First", advice.message.text);
+		Assert.Equal("Tap a slot to see its clothes, then tap a garment to put it on.", advice.message.text);
 		ExecuteEvents.Click(advice.NextButton.gameObject);
 		ExecuteEvents.Click(advice.NextButton.gameObject);
-		Assert.Equal("Tip.Third", advice.message.text);
+		Assert.Equal("Approve a look to get its stars, then publish it to your album.", advice.message.text);
 		Assert.False(advice.NextButton.gameObject.activeSelf);
 		Assert.True(advice.PrevButton.gameObject.activeSelf);
 		advice.Index++;

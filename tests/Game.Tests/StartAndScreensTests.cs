@@ -231,12 +231,12 @@ public class StartAndScreensTests : GameTest
 		Assert.Equal(0, relogins());
 		manager.CloseAll();
 
-		// Accepting a NotAuthorized error logs in again, once.
+		// Accepting a NotAuthorized error closes the box and logs in again, once.
 		errors.Show(new RequestErrorException(RequestError.NotAuthorized));
 		Assert.Equal("Please sign in again.", text.text);
 		Click(ok);
-		Click(ok);
 		Assert.Equal(1, relogins());
+		Assert.Equal(0, manager.Count);
 		Assert.Same(Scene.Login, Scene.UI.PreviousState);
 		Assert.Same(Scene.Studio, Scene.UI.CurrentState);
 		manager.CloseAll();
