@@ -125,6 +125,7 @@ public class TutorialArrowUIStateComponent : UIStateComponent
 	public override void OnExit()
 	{
 		base.OnExit();
+		this.enableInputService.UnBlocked -= Validate;
 		this.actions.ForEach(x => x.Reset());
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Xml.Serialization;
 using UnityEngine;
@@ -20,15 +21,24 @@ namespace Data
 		}
 
 		/// <summary>
-		/// Null when the file does not exist under the persistent data path.
+		/// Null when the file does not exist under the persistent data path, or cannot be read as T
+		/// (empty or cut short by an interrupted write).
 		/// </summary>
 		public static T LoadSavingFromFile<T>(string fileName, bool encrypted) where T : class
 		{
 			var path = Path.Combine(Application.persistentDataPath, fileName);
 			if (!File.Exists(path))
 				return null;
-			using (var stream = File.OpenRead(path))
-				return new XmlSerializer(typeof(T)).Deserialize(stream) as T;
+			try
+			{
+				using (var stream = File.OpenRead(path))
+					return new XmlSerializer(typeof(T)).Deserialize(stream) as T;
+			}
+			catch (InvalidOperationException e)
+			{
+				Debug.LogWarningFormat("Can't read {0}: {1}", fileName, e.Message);
+				return null;
+			}
 		}
 
 		public static void SaveToFile(string fileName, object data, bool encrypted)

@@ -187,7 +187,7 @@ public class AtelierTests : GameTest
 		Click(items[0]);
 		Assert.False(Find(workshop, "List").gameObject.activeSelf);
 		Assert.True(Find(Scene.Atelier, "Ok").gameObject.activeSelf);
-		Assert.Same(Wardrobe.AtelierClothesInventory.Items.First().WardrobeClothesInfo, atelier.ClothesEntity.ClothesInfo);
+		Assert.Equal("Clothes/atelier_top", atelier.ClothesEntity.Data.Id);
 		Assert.False(workshop.IsEditMode);
 		Assert.Equal(new[] { "Metaslots/atelier_top_body", "Metaslots/atelier_top_collar" }, Metaslots.Select(x => x.MetaslotData.Id));
 		// A new garment starts on each metaslot's main style, in white.
@@ -198,6 +198,22 @@ public class AtelierTests : GameTest
 		Assert.Equal("Metaslots/atelier_skirt_body", Metaslots.Single().MetaslotData.Id);
 		Assert.Equal(new[] { "skirt_short:111" }, Drawn(View));
 		Assert.DoesNotContain(Log, x => x.StartsWith("Exception"));
+	}
+
+	[Fact]
+	public void AGarmentPickedAgainStartsNewAndOkStoresAndWearsIt()
+	{
+		Studio();
+		Enter();
+		Click(Pick("Upper")[0]);
+		Click(Pick("Bottom")[0]);
+		Click(Pick("Upper")[0]);
+		Assert.False(workshop.IsEditMode);
+		Assert.DoesNotContain(Wardrobe.AtelierClothesInventory.Items, x => x.GetComponent<ClothesEntity>().IsCustom);
+		Click(Button(Scene.Atelier, "Ok"));
+		Assert.Same(Scene.Studio, Scene.UI.CurrentState);
+		Assert.Equal("Clothes/atelier_top", Stored.Single().DataId);
+		Assert.Equal(new Id(Stored.Single().Id), Worn("Upper"));
 	}
 
 	[Fact]

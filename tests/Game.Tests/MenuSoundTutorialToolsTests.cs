@@ -267,6 +267,26 @@ public class MenuSoundTutorialToolsTests : GameTest
 	}
 
 	[Fact]
+	public void ATutorialScreenLeftBeforeItsCheckRunsCompletesItsStepOnceWhenEnteredAgain()
+	{
+		StartToStudio();
+		var screen = Scene.Screen("Wardrobe", Scene.UI.transform);
+		var button = Scene.Button("Dress", null);
+		Prefab.Set(screen.gameObject.AddComponent<TutorialArrowUIStateComponent>(), "Key", "Tutorial.Dress", "showIfTutorial", new[] { Prefab.Add<ShowController>("Arrow", screen.transform) },
+			"hideIfTutorial", new ShowController[0], "actions", new TutorialAction[0], "TutorialToCompleteForShow", new string[0], "delayShow", 0.5f);
+		Prefab.Add<ButtonClickedTutorialAction>(screen.gameObject, "PossibleKeys", new[] { "Tutorial.Dress" }, "buttons", new[] { button });
+		Scene.UI.GoToState(screen);
+		EngineLoop.RunSeconds(0.1f);
+		Scene.UI.GoToState(Scene.Studio);
+		EngineLoop.RunSeconds(0.5f);
+		Scene.UI.GoToState(screen);
+		EngineLoop.RunSeconds(1f);
+		ExecuteEvents.Click(button.gameObject);
+		Assert.Single(Log, x => x == "Log: Analytics: Tutorial Tutorial.Dress");
+		AssertNoException();
+	}
+
+	[Fact]
 	public void JourneyPanelShowsTheMatchingSlotsIconsOneByOne()
 	{
 		Scene.Model();

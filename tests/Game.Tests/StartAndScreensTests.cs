@@ -112,6 +112,18 @@ public class StartAndScreensTests : GameTest
 	}
 
 	[Fact]
+	public void SavedDataThatCannotBeReadGivesTheDefaults()
+	{
+		Directory.CreateDirectory(DataPath);
+		File.WriteAllText(Path.Combine(DataPath, "userdata.xml"), "");
+		Scene.Start();
+		Assert.True(Scene.RunToStudio());
+		Assert.Equal("Figures/Figure58", Get<CurrentLookService>().CurrentWardrobeLook.Data.Id);
+		Assert.Contains(Log, x => x.StartsWith("Warning: Can't read userdata.xml"));
+		Assert.DoesNotContain(Log, x => x.StartsWith("Exception"));
+	}
+
+	[Fact]
 	public void ALoadingFailureShowsTheErrorAndTheScreenStays()
 	{
 		// A broken data file: the wardrobe finds no figure for the current look, and loading throws.

@@ -40,7 +40,8 @@ namespace UI.Atelier
 		{
             // An edited garment that is left for another one goes back to how it was picked.
             _workshop.ResetClothes();
-            _workshop.ClothesEntity = _clothesEntity;
+            // Each pick starts a new garment from a copy of the template, which stays as the data has it.
+            _workshop.ClothesEntity = ModelUtility.CreateClothesEntity<ClothesEntity>(null, _clothesEntity.Data, ((WardrobeClothesInfo)_clothesEntity.ClothesInfo).Copy());
 		}
 
         public void Init(WorkshopView workshop, ClothesEntity clothesEntity)
