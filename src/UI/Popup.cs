@@ -93,11 +93,11 @@ namespace UI
         private void Update()
         {
             // Each active popup runs this Update; the manager keeps the frame of the Escape press it
-            // used, so one press closes one popup.
+            // used, so one press closes one popup: the top one, as its close button does.
             if (Input.GetKeyDown(KeyCode.Escape) && this.popupManager.Count > 0 && this.popupManager.EscapeFrame != Time.frameCount)
             {
                 this.popupManager.EscapeFrame = Time.frameCount;
-                this.popupManager.Close();
+                this.popupManager.Popups.Peek().Close();
             }
         }
     }

@@ -157,6 +157,20 @@ public class StudioTests : GameTest
 	}
 
 	[Fact]
+	public void ATileShownAgainIsNoLongerBlockedOnceTheBlockingDressIsTakenOff()
+	{
+		Studio();
+		Click(Tile("Upper", "studio_dress"));
+		Assert.False(Tile("Bottom", "studio_jeans").Interactable);
+		Click(Button(Scene.ClothesList, "Close"));
+		Click(Tile("Upper", "studio_shirt"));
+		var jeans = Tile("Bottom", "studio_jeans");
+		Assert.False(jeans.GetComponentInChildren<ItemBlockView>());
+		Click(jeans);
+		Assert.Equal(jeans.ClothesEntity.ClothesInfo.Id, Slot("Bottom").ClothesId);
+	}
+
+	[Fact]
 	public void SlotsAreLayeredBySlotIndexAndSavedOrderAndSwitchOrderSwapsTopAndBottom()
 	{
 		Studio();
@@ -247,6 +261,26 @@ public class StudioTests : GameTest
 		Assert.Equal(3, Saved.LookList.Length);
 		Assert.Equal(5, Saved.SavedLookCount);
 		Assert.Same(Scene.Album, Scene.UI.CurrentState);
+	}
+
+	[Fact]
+	public void TheEvaluationShowsAsManyStarsAsTheMarkAndThePublishedLookKeepsIt()
+	{
+		Studio();
+		Func<int> shown = () => Scene.Evaluation.GetComponentsInChildren<StarView>().Count(x => x.Animator.enabled);
+		// The dress alone is evening: mark 1.
+		Click(Tile("Upper", "studio_dress"));
+		Click(Button(Scene.Studio, "Approve"));
+		Assert.Equal(1, shown());
+		Click(Button(Scene.Evaluation, "Close"));
+		// The shirt and the jeans are casual: mark 2.
+		Click(Tile("Upper", "studio_shirt"));
+		Click(Tile("Bottom", "studio_jeans"));
+		Click(Button(Scene.Studio, "Approve"));
+		Assert.Equal(2, shown());
+		Assert.Equal(2, Look.EvaluationMark);
+		Click(Button(Scene.Evaluation, "Publish"));
+		Assert.Equal(2, Saved.LookList.Last().EvaluationMark);
 	}
 
 	[Fact]

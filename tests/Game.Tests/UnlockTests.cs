@@ -111,6 +111,24 @@ public class UnlockTests : GameTest
 	}
 
 	[Fact]
+	public void TheBackKeyEndsAnUnlockAttemptWithClose()
+	{
+		Start();
+		var first = new List<UnblockState>();
+		var second = new List<UnblockState>();
+		unblock.TryUnblock().Subscribe(first.Add);
+		Input.PressKey(KeyCode.Escape);
+		EngineLoop.Step();
+		Assert.Equal(new[] { UnblockState.Close }, first);
+		Assert.Null(Top);
+		Unibiller.MarkBoughtForTest(FullVersionId);
+		unblock.TryUnblock().Subscribe(second.Add);
+		Click("Buy");
+		Assert.Equal(new[] { UnblockState.Close }, first);
+		Assert.Single(second, UnblockState.Buy);
+	}
+
+	[Fact]
 	public void EveryFourthSavedLookAsksForTheUnlockWhileLocked()
 	{
 		Start();

@@ -72,9 +72,10 @@ namespace UI.Room
                 if(oldEntity != null)
                 {
                     // A different object that IsSame reports equal keeps the old preview without
-                    // rebuilding it.
+                    // rebuilding it; its lock and parent block are worked out for the current look.
                     if (oldEntity.IsSame(_clothesEntity))
                     {
+                        UpdateLockState();
                         return;
                     }
                 }
@@ -234,26 +235,31 @@ namespace UI.Room
                     // Hidden at the end whatever the mutability check above set.
                     EditButton.gameObject.SetActive(false);
                 }
-                Interactable = true;
-                var isItemBeenShop = localStoreService.Settings.ShopDataIdList.Contains(_clothesEntity.Data.Id);
-                // Items in the stored shop list stay locked until unblocking succeeds; while
-                // locked, only the background button works, and it opens the unblock popup.
-                var locked = isItemBeenShop && !unblockCheckService.IsUnlocked;
-                unblockLabel.SetActive(locked);
-                _suitUpButton.SetActive(!locked);
-                Interactable = !locked;
-
-                _buttonBgRenderer.GetComponent<ButtonWithEvent>().Interactable = false;
-                if (locked)
-                {
-                    _buttonBgRenderer.GetComponent<ButtonWithEvent>().Interactable = true;
-                    _buttonBgRenderer.GetComponent<ButtonWithEvent>().JustClicked -= ShowUnblockPopup;
-                    _buttonBgRenderer.GetComponent<ButtonWithEvent>().JustClicked += ShowUnblockPopup;
-                }
-
-                // A parent block wins over everything else set above.
-                Interactable = !IsBlockedByParent && Interactable;
+                UpdateLockState();
             }
+        }
+
+        private void UpdateLockState()
+        {
+            Interactable = true;
+            var isItemBeenShop = localStoreService.Settings.ShopDataIdList.Contains(_clothesEntity.Data.Id);
+            // Items in the stored shop list stay locked until unblocking succeeds; while
+            // locked, only the background button works, and it opens the unblock popup.
+            var locked = isItemBeenShop && !unblockCheckService.IsUnlocked;
+            unblockLabel.SetActive(locked);
+            _suitUpButton.SetActive(!locked);
+            Interactable = !locked;
+
+            _buttonBgRenderer.GetComponent<ButtonWithEvent>().Interactable = false;
+            if (locked)
+            {
+                _buttonBgRenderer.GetComponent<ButtonWithEvent>().Interactable = true;
+                _buttonBgRenderer.GetComponent<ButtonWithEvent>().JustClicked -= ShowUnblockPopup;
+                _buttonBgRenderer.GetComponent<ButtonWithEvent>().JustClicked += ShowUnblockPopup;
+            }
+
+            // A parent block wins over everything else set above.
+            Interactable = !IsBlockedByParent && Interactable;
         }
 
         public bool IsBlockedByParent

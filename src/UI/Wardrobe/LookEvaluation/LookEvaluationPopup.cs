@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Model;
 using Services;
 using UI.Atelier;
@@ -37,6 +38,9 @@ namespace UI.Wardrobe.LookEvaluation
 
 		[FromRegistry]
 		ErrorMessageBoxService errorMessageBoxService;
+
+		[FromRegistry]
+		LookEvaluationService lookEvaluationService;
 
 		[FromThis]
 		Popup popup;
@@ -152,12 +156,20 @@ namespace UI.Wardrobe.LookEvaluation
 		}
 
 		/// <summary>
-		/// Look must be set before popup.Show, because OnEnter builds the view from it.
+		/// Look must be set before popup.Show, because OnEnter builds the view from it. The look is
+		/// evaluated from the given items; the mark goes into its info too, so the published copy
+		/// carries it, and that many stars appear after those of an earlier opening are put back.
 		/// </summary>
 		public void Show(LookEntity lookEntity, IEnumerable<ClothesEntity> items)
 		{
 			Look = lookEntity;
+			Look.LookInfo.EvaluationMark = Look.EvaluationMark = lookEvaluationService.Evaluate(lookEntity, items);
 			popup.Show();
+			var stars = GetComponentsInChildren<StarView>();
+			foreach (var star in stars)
+				star.Reset();
+			foreach (var star in stars.Take(Look.EvaluationMark))
+				star.Appear();
 		}
 
 		private void OnAdVideoComplete()
