@@ -20,8 +20,7 @@ namespace LanneLin {
             }
 
             // Eyes are tinted right after they are added, because ChangeColor acts on whatever
-            // part occupies the slot. Range(0, 3) picks 0 to 2, and this index form leaves
-            // Eyes.Color null.
+            // part occupies the slot. Range(0, 3) picks 0 to 2, recorded in Eyes.Color.
             face = factory
                 .AddItem(ItemManager.Nose.Random(), FaceParts.Nose)
                 .AddItem(ItemManager.Eyes.Random(), FaceParts.Eyes)

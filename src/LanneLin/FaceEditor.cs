@@ -78,8 +78,8 @@ namespace LanneLin {
             Appodeal.hide(16);
 
             base.OnExit();
-            // Writes the face code and eye tint back into the current look. Eyes.Color is only set
-            // by the Color overload of ChangeColor.
+            // Writes the face code and eye tint back into the current look. Eyes.Color holds the
+            // tint ChangeColor last applied.
             LookInfo lookInfo = this.currentLookService.CurrentWardrobeLook.LookInfo;
             lookInfo.Face = FaceFactory.Save(this.Face, this.ItemManager);
             lookInfo.EyeColor = this.Face.Eyes.Color;

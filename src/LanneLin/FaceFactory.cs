@@ -79,8 +79,8 @@ namespace LanneLin {
 
         /// <summary>
         /// Tints with a palette entry. An index past PossibleColors yields default(Color). Any
-        /// existing mask child is replaced. Unlike the Color overload, this leaves partInfo.Color
-        /// unchanged.
+        /// existing mask child is replaced. Like the Color overload, it records the colour in
+        /// partInfo.Color.
         /// </summary>
         public FaceFactory ChangeColor(FaceParts slot, Int32 colorIndex) {
             if (_face == null) {
@@ -122,6 +122,7 @@ namespace LanneLin {
             image.color = itemMask.PossibleColors.ElementAtOrDefault(colorIndex);
             partInfo.transform.transform.RemoveChildren();
             rt.SetParent(partInfo.transform.transform, false);
+            partInfo.Color = image.color;
             return this;
         }
 

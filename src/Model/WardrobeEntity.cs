@@ -256,14 +256,12 @@ namespace Model
                     (new NullReferenceException(typeof(LookInfo).Name + " not found"));
             }
 
-            // A look that is not in storage yet is appended as a new entry.
+            // A look that is not in storage yet is appended as itself: its own info, with its id
+            // and face, is the new entry.
             var storedLook = localStoreService.UserData.LookList.FirstOrDefault(x => x.Id == look.LookInfo.Id);
             if (storedLook == null)
             {
-                storedLook = new WardrobeLookInfo()
-                {
-                    DataId = look.Data.Id
-                };
+                storedLook = (WardrobeLookInfo)lookEntity.LookInfo;
 
                 localStoreService.UserData.LookList = localStoreService.UserData.LookList.Add(storedLook);
             }

@@ -200,6 +200,39 @@ public class FaceEditorTests : GameTest
 	}
 
 	[Fact]
+	public void AFaceEditedOnACurrentLookNotYetStoredIsStoredAndPublishedWithItsGarments()
+	{
+		new XmlUserData { LastId = 10001, LookList = new[] { new Protocol.WardrobeLookInfo { Id = new Protocol.Id(10000), DataId = "Figures/Figure58", Published = true } } }.Save();
+		Editor();
+		screen.GoToState();
+		EngineLoop.RunSeconds(0.5f);
+		Click(nextNose);
+		Click(eyeColour);
+		Scene.Studio.GoToState();
+		EngineLoop.RunSeconds(0.5f);
+		string face = look.LookInfo.Face;
+		var eyes = look.LookInfo.EyeColor;
+		var shirt = Registry.GetService<WardrobeObserver>().Entity.ClothesInventory.Items.Single(x => x.Data.Id == "Clothes/studio_shirt");
+		look.SetClothesEntity(shirt);
+		Click(Scene.Studio.GetComponentsInChildren<Transform>().Single(x => x.name == "Approve").gameObject);
+		EngineLoop.RunSeconds(0.5f);
+		Click(Scene.Evaluation.GetComponentsInChildren<Transform>().Single(x => x.name == "Publish").gameObject);
+		var saved = XmlUserData.Create();
+		foreach (var stored in new[] { saved.CurrentLookInfo, saved.LookList.Last() })
+			Assert.Equal(new object[] { face, eyes, shirt.ClothesInfo.Id }, new object[] { stored.Face, stored.EyeColor, stored.ClothesIds.Single() });
+		Assert.NotNull(eyes);
+	}
+
+	[Fact]
+	public void AGeneratedFaceKeepsItsEyeColourWhenTheLookIsDrawnAgain()
+	{
+		Studio();
+		var tint = EyeTint(Scene.Studio.GetComponentInChildren<Face>());
+		Assert.Equal(tint, look.LookInfo.EyeColor);
+		Assert.Equal(tint, EyeTint(lookCreation.CreateLookGameObject(look).GetComponentInChildren<Face>()));
+	}
+
+	[Fact]
 	public void AFaceCodeReadsBackAsTheSameFaceAndABadCodeGivesNoFace()
 	{
 		faces = Scene.Faces();
