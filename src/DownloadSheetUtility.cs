@@ -14,7 +14,7 @@ public static class DownloadSheetUtility
     /// </summary>
     public static void DownloadSheet(string url, Action<string> result)
     {
-        var client = new WebClientEx(new CookieContainer());
+        using var client = new WebClientEx(new CookieContainer());
 
         // These headers make the request look like an ordinary browser request.
         client.Headers.Add(@"User-Agent: Mozilla/5.0 (Windows NT 6.2; WOW64; rv:22.0) Gecko/20100101 Firefox/22.0");
@@ -98,9 +98,10 @@ public static class DownloadSheetUtility
             var request = r as HttpWebRequest;
             if (request != null)
             {
-                // Only HTTP requests can carry cookies; other request types pass through
-                // unchanged.
+                // Only HTTP requests can carry cookies and a compressed body; other request types
+                // pass through unchanged.
                 request.CookieContainer = container;
+                request.AutomaticDecompression = DecompressionMethods.Deflate;
             }
             return r;
         }

@@ -18,11 +18,25 @@ public class EntityObserver<T> : Service, IEntityObserver<T> where T : Part
 		UpdateModel(modelService.CurrentModel);
 	}
 
+	/// <summary>
+	/// A destroyed observer leaves the model service and the model, so neither keeps it alive.
+	/// </summary>
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+		modelService.ModelChanged -= OnModelChanged;
+		if (this.model != null)
+		{
+			this.model.Changed -= model_Changed;
+		}
+	}
+
 	[InspectedProperty]
 	public T Entity
 	{
 		get { return entity; }
 		set {
+			BeforeChangeEntity();
 			entity = value;
 			AfterChangeEntity();
 		}

@@ -8,10 +8,10 @@ public static class GoogleMobileAdsUtility {
 	/// device pixels.
 	/// </summary>
 	public static float GetSmartBannerHeight() {
-		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-		AndroidJavaClass adSizeClass = new AndroidJavaClass("com.google.android.gms.ads.AdSize");
-		AndroidJavaObject adSizeObject = adSizeClass.GetStatic<AndroidJavaObject>("SMART_BANNER");
+		using AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		using AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		using AndroidJavaClass adSizeClass = new AndroidJavaClass("com.google.android.gms.ads.AdSize");
+		using AndroidJavaObject adSizeObject = adSizeClass.GetStatic<AndroidJavaObject>("SMART_BANNER");
 		int heightInPixels = adSizeObject.Call<int>("getHeightInPixels", activity);
 		return (float)heightInPixels;
 	}

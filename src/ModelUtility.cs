@@ -28,7 +28,8 @@ public static class ModelUtility
 	{
 		var service = Registry.GetService<ModelService>();
 		IEntity child = CreateEntity<T, TData>(parent, null);
-		service.CurrentModel.Root.AddChild(child);
+		// CreateEntity has already attached the child to a given parent.
+		if (parent == null) service.CurrentModel.Root.AddChild(child);
 		return child;
 	}
 
@@ -111,6 +112,11 @@ public static class ModelUtility
 
 		var dataService = Registry.GetService<IDataService>();
 		var data = dataService.GetData<ClothesData>(clothesInfo.DataId);
+		// Also null when no record has the info's data id, rather than binding the first record.
+		if (data == null)
+		{
+			return null;
+		}
 		return CreateClothesEntity<T>(parent, data, clothesInfo);
 	}
 

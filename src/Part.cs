@@ -10,6 +10,9 @@ public class Part
     [InspectedProperty]
     Aggregator aggregator;
 
+    // Taken before the two parts' locks, so joins from opposite sides cannot wait on each other.
+    static readonly object aggregateLock = new object();
+
     public Part()
     {
         aggregator = new Aggregator(this);
@@ -67,12 +70,13 @@ public class Part
     }
 
     /// <summary>
-    /// Merges both sides' aggregators into a new one and points every member at it. The same pair
-    /// is locked in opposite order when joined from the other side.
+    /// Merges both sides' aggregators into a new one and points every member at it. One join runs
+    /// at a time, so the same pair locked in opposite order from the other side cannot deadlock.
     /// </summary>
     public void Aggregate(Part _target)
     {
         var target = _target;
+        lock (aggregateLock)
         lock (this)
         {
             lock (target)

@@ -77,12 +77,19 @@ public static class Registry
 		}
 		lock ( waits )
 		{
-			Action<object> waitResults;
-			waits.TryGetValue( type, out waitResults );
-			// Delegates are combined, so several waiters on one type all fire in order.
-			waitResults += result;
-			waits[type] = waitResults;
+			// Looked up again under the lock, so a Register that ran meanwhile is not missed.
+			service = GetService( type );
+			if ( service == null )
+			{
+				Action<object> waitResults;
+				waits.TryGetValue( type, out waitResults );
+				// Delegates are combined, so several waiters on one type all fire in order.
+				waitResults += result;
+				waits[type] = waitResults;
+			}
 		}
+		if ( service != null )
+			result( service );
 	}
 
 	public static void WaitComponent<T>( Action<T> result ) where T : class

@@ -7,7 +7,7 @@ public static class XmlUtility
     /// </summary>
     public static void Save( XmlDocument _doc, string _fileName )
     {
-        var _xtw = new XmlTextWriter( _fileName, null );
+        using var _xtw = new XmlTextWriter( _fileName, null );
         _xtw.Indentation = 1;
         _xtw.IndentChar = '\t';
         _xtw.Formatting = Formatting.Indented;

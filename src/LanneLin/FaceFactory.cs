@@ -302,13 +302,15 @@ namespace LanneLin {
                 .Where(x => x >= 0)
                 .ToArray();
 
-            // parts[4] serves as both the FaceItem index and the variant index.
-            if (parts.Length == 5) {
+            // parts[4] serves as both the FaceItem index and the variant index. A part index past
+            // its list, e.g. after the list shrank, rejects the string too, as no face can be
+            // built without all four parts.
+            if (parts.Length == 5 && parts[0] < itemManager.Nose.Count && parts[1] < itemManager.Eyebrows.Count
+                && parts[2] < itemManager.Eyes.Count && parts[3] < itemManager.Lips.Count) {
                 FaceFactory factory = new FaceFactory();
                 Int32 index = parts[4];
                 factory.CreateFace(itemManager.Face[index], face, index);
                 Int32 nose = parts[0];
-                // An out-of-range index leaves the slot without a part. Only lips log a warning.
                 if (nose >= 0 && nose < itemManager.Nose.Count) {
                     factory.AddItem(itemManager.Nose[nose], FaceParts.Nose);
                 }

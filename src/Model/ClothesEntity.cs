@@ -100,15 +100,15 @@ namespace Model
 
 				metaslotInfo.Color = color;
 
-				// Change is dispatched only for the main metaslot; colour changes on other slots
-				// are silent.
 				if (metaslotData.IsMain)
 				{
 					// Recolouring the main slot pushes the same colour to every slot flagged
 					// ConnectedWithMain; the equality check above stops repeat work.
 					UpdateConnectedWithMainMetaslots(color);
-					Changed.Dispatch(this);
 				}
+
+				// Every recoloured metaslot dispatches Change.
+				Changed.Dispatch(this);
 			}
 			else
 			{

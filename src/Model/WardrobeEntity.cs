@@ -88,7 +88,7 @@ namespace Model
         /// <summary>
         /// Rebuilds the wardrobe from game data and local storage in order: atelier, studio, custom
         /// garments, then looks. Looks come last so they can resolve every garment id. All work is
-        /// done before this returns. The returned stream completes without a value.
+        /// done before this returns. The returned stream gives one value, then completes.
         /// </summary>
         public IObservable<Unit> LoadModel()
         {
@@ -220,7 +220,7 @@ namespace Model
 
             #endregion
 
-            return Observable.Empty<Unit>();
+            return Observable.Return(Unit.Default);
         }
 
         public IObservable<Unit> LoadMakeUpModel()

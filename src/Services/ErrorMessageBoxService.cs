@@ -43,6 +43,12 @@ namespace Services
 			Application.logMessageReceived += OnLogMessageReceived;
 		}
 
+		protected override void OnDestroy()
+		{
+			base.OnDestroy();
+			Application.logMessageReceived -= OnLogMessageReceived;
+		}
+
 		void OnLogMessageReceived(string condition, string stacktrace, LogType type)
 		{
 		}
@@ -53,11 +59,12 @@ namespace Services
 			Debug.LogWarningFormat("Error:{0}", error);
 			string message = localizationService.GetError(error);
 			messageBox.Init(title, message);
-			// These two errors need a fresh login. The relogin handler removes itself as soon as
-			// it runs, so it fires once per shown error.
+			// These two errors need a fresh login. The relogin handler is attached at most once and
+			// removes itself as soon as it runs, so one accept logs in again once.
 			if (error == Protocol.RequestError.NotAuthorized||
 			   error == Protocol.RequestError.ErrorExternalServices)
 			{
+				messageBox.Accepted -= OnNeedRelogin;
 				messageBox.Accepted += OnNeedRelogin;
 			}
 			popupManager.Show(Popup);

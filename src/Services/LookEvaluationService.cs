@@ -51,11 +51,10 @@ namespace Services
                 Debug.LogFormat("Max value for: {0}. Mark: {1}", item.Key, mark);
             }
 
-            analytics.LookEvaluated(lookEntity.EvaluationMark);
-
             // Clamped to 1..5 after the log, so an empty look or all anti-tags still returns 1,
             // and six matching tags return 5.
             mark = Mathf.Clamp(mark, 1, 5);
+            analytics.LookEvaluated(mark);
 
             return mark;
         }

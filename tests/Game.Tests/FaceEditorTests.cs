@@ -119,11 +119,14 @@ public class FaceEditorTests : GameTest
 		AssertFace(editor.Face, 2, true, 1, 2, 0, 1);
 		Assert.Equal(Blue, EyeTint(editor.Face));
 
-		// A code Deserialize rejects: the default face, and the log says why.
-		Scene.Studio.GoToState();
-		Enter(" 1 x 0 1 2");
-		AssertFace(editor.Face, 0, true, 0, 0, 0, 0);
-		Assert.Contains("Warning: Incorrect data for deserialization", Log);
+		// Codes Deserialize rejects, a bad token or a part past its list: the default face, and the log says why.
+		foreach (var code in new[] { " 1 x 0 1 2", " 1 0 3 0 2" })
+		{
+			Scene.Studio.GoToState();
+			Enter(code);
+			AssertFace(editor.Face, 0, true, 0, 0, 0, 0);
+		}
+		Assert.Equal(2, Log.Count(l => l == "Warning: Incorrect data for deserialization"));
 		Assert.DoesNotContain(Log, l => l.StartsWith("Exception:") || l.StartsWith("Error:"));
 	}
 

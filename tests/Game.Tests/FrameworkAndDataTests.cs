@@ -146,6 +146,9 @@ public class FrameworkAndDataTests : GameTest
 		{
 			data.Load(xml);
 			Assert.Equal(xml, Write(data.Data));
+			Utils.LitJsonExtensions.RegisterEveryThing();
+			var vectors = new[] { new Vector2(1.5f, -2), new Vector2(3, 4) };
+			Assert.Equal(vectors, LitJson.JsonMapper.ToObject<Vector2[]>(LitJson.JsonMapper.ToJson(vectors)));
 		}
 		finally
 		{
@@ -261,5 +264,19 @@ public class FrameworkAndDataTests : GameTest
 		Assert.Equal(4, other.GetComponents<Part>().Length);
 		Assert.Equal(2, clothes.GetComponents(typeof(DataBindable)).Length);
 		Assert.Same(clothes, other.GetComponent(typeof(ClothesEntity)));
+
+		// Two threads joining the same two parts from opposite sides both finish.
+		var pairs = Enumerable.Range(0, 20000).Select(_ => new[] { Factory.Create<DataBindable>(), Factory.Create<DataBindable>() }).ToArray();
+		var start = new System.Threading.Barrier(2);
+		var threads = new[] { 0, 1 }.Select(side => new System.Threading.Thread(() =>
+		{
+			foreach (var pair in pairs)
+			{
+				start.SignalAndWait();
+				pair[side].Aggregate(pair[1 - side]);
+			}
+		}) { IsBackground = true }).ToArray();
+		Array.ForEach(threads, t => t.Start());
+		Assert.All(threads, t => Assert.True(t.Join(TimeSpan.FromSeconds(20))));
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO.Compression;
 using System.Linq;
 using System.Meta;
 using System.Net;
@@ -357,7 +358,12 @@ public class MenuSoundTutorialToolsTests : GameTest
 			var response = x.Result.Response;
 			response.ContentType = "text/csv; charset=iso-8859-1";
 			var body = Encoding.UTF8.GetBytes(sheet);
-			response.OutputStream.Write(body, 0, body.Length);
+			// The server honours the requested deflate encoding.
+			var deflate = x.Result.Request.Headers["Accept-Encoding"].Contains("deflate");
+			if (deflate)
+				response.AddHeader("Content-Encoding", "deflate");
+			using (var stream = deflate ? new DeflateStream(response.OutputStream, CompressionMode.Compress) : response.OutputStream)
+				stream.Write(body, 0, body.Length);
 			response.Close();
 			return x.Result.Request.Url.PathAndQuery;
 		});
@@ -425,6 +431,9 @@ public class MenuSoundTutorialToolsTests : GameTest
 		MetaService.GetContainer(typeof(SlotData)).GetHandler(InspectedPropertyAttribute.NamePropertyId)
 			.Compute(Get<IDataService>().GetData<SlotData>("Slots/Shoes"), inspector);
 		Assert.Equal("Name Slots/Shoes", inspector.Calls.Last());
+
+		// An interface, whose chain of base types ends at null.
+		MetaService.GetContainer(typeof(IInspectedPropertyProvider)).GetHandler(InspectedPropertyAttribute.DrawPropertyId).Compute(inspector, inspector);
 
 		var menu = Scene.Screen("Menu", Scene.UI.transform);
 		var states = MetaService.GetContainer(typeof(UIState));

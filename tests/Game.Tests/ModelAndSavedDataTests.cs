@@ -113,8 +113,14 @@ public class ModelAndSavedDataTests : GameTest
 		// The observer follows the wardrobe in the model.
 		var model = Registry.GetService<ModelService>().CurrentModel;
 		Assert.Same(model, wardrobe.Entity().Model);
+		var observer = Registry.GetService<WardrobeObserver>();
 		model.Root.RemoveChild(wardrobe.Entity().Parent);
-		Assert.Null(Registry.GetService<WardrobeObserver>().Entity);
+		Assert.Null(observer.Entity);
+		// A destroyed observer no longer follows it.
+		UnityEngine.Object.Destroy(observer.gameObject);
+		EngineLoop.Step();
+		model.Root.AddChild(wardrobe.Entity().Parent);
+		Assert.Null(observer.Entity);
 	}
 
 	[Fact]
@@ -131,7 +137,9 @@ public class ModelAndSavedDataTests : GameTest
 		look.SetClothesEntity(Clothes(wardrobe, 12));
 		look.SetClothesEntity(Clothes(wardrobe, 13));
 		look.Items.Single(x => x.Data.Id == "Slots/Shoes").ClothesId = new Id(12);
-		Ok(wardrobe.StoreLook(look));
+		LookEntity given = null;
+		wardrobe.StoreLook(look).Subscribe(x => given = x);
+		Assert.Same(look, given);
 
 		var stored = Saved().LookList.Single();
 		Assert.Equal(new long[] { 12, 13 }, Ids(stored.ClothesIds));
@@ -333,6 +341,7 @@ public class ModelAndSavedDataTests : GameTest
 		var wardrobe = Start();
 		var top = Clothes(wardrobe, 0);
 		var copy = ModelUtility.CreateClothesEntity<ClothesEntity>(null, top.Data);
+		Assert.Null(ModelUtility.CreateClothesEntity<ClothesEntity>(null, new ClothesInfo { DataId = "Clothes/none" }));
 		var changes = 0;
 		top.Changed += _ => changes++;
 
@@ -347,15 +356,15 @@ public class ModelAndSavedDataTests : GameTest
 		Assert.True(top.IsSame(copy));
 		Assert.False(top.IsCustom);
 
-		// A colour on a metaslot other than the main one changes silently.
+		// A colour on a metaslot other than the main one, its style unchanged, fires Changed too.
 		top.ChangeActiveMetastyle(Top + "collar_round", Blue);
-		Assert.Equal(3, changes);
+		Assert.Equal(4, changes);
 		Assert.True(top.IsCustom);
 		Assert.False(top.IsSame(copy));
 
-		// The main metaslot's colour goes to the metaslots connected with it, with one Changed.
+		// The main metaslot's colour goes to the metaslots connected with it, with a Changed for each.
 		top.ChangeActiveMetastyle(Top + "body_plain", Red);
-		Assert.Equal(4, changes);
+		Assert.Equal(6, changes);
 		Assert.Equal(new[] { Top + "body_plain " + Red, Top + "collar_round " + Red }, Styles(top.ClothesInfo.Metaslots));
 		Assert.Equal(Red, top.ActiveMetaslyleIdColorDict[Top + "collar_round"]);
 		Assert.False(top.IsSame(copy));

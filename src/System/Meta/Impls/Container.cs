@@ -99,15 +99,15 @@ namespace System.Meta.Impls
 		private static GuidEqualityComparer guidEqualityComparer = new GuidEqualityComparer();
 
 		/// <summary>
-		/// Walks from the type up to object, collecting declared members of every class, derived
-		/// ones first.
+		/// Walks from the type up to object, or to the end of an interface's chain, collecting
+		/// declared members of every class, derived ones first.
 		/// </summary>
 		private void ComputeMembers()
 		{
 			var _members = new List<MemberInfo>();
 
 			var _tmp = m_type;
-			while ( _tmp != typeof( object ) )
+			while ( _tmp != null && _tmp != typeof( object ) )
 			{
 				var fields = _tmp.GetFields( System.Reflection.BindingFlags.DeclaredOnly | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public );
 				_members.AddRange( fields );
@@ -140,10 +140,9 @@ namespace System.Meta.Impls
 
 		private int CompareByOffset( MemberInfo _first, MemberInfo _second )
 		{
-			// OffsetOf accepts only fields, so this sort throws once properties or methods are in
-			// the list.
-			var firstOffset = Marshal.OffsetOf( m_type, _first.Name ).ToInt32();
-			int secondOffset = Marshal.OffsetOf( m_type, _second.Name ).ToInt32();
+			// OffsetOf accepts only instance fields, so the other members go after them.
+			var firstOffset = ( _first as FieldInfo )?.IsStatic == false ? Marshal.OffsetOf( m_type, _first.Name ).ToInt32() : int.MaxValue;
+			int secondOffset = ( _second as FieldInfo )?.IsStatic == false ? Marshal.OffsetOf( m_type, _second.Name ).ToInt32() : int.MaxValue;
 			return firstOffset.CompareTo( secondOffset );
 		}
 	}
