@@ -88,18 +88,19 @@ namespace Services
         }
 
         /// <summary>
-        /// Builds the face from the look's stored data, or generates a random one and writes it
-        /// back into LookInfo, so later builds of the same look get the same face.
+        /// Builds the face from the look's stored data, or, with none or one Deserialize rejects,
+        /// generates a random one and writes it back into LookInfo, so later builds of the same
+        /// look get the same face.
         /// </summary>
         private GameObject CreateFigure(FigureData figureData, LookEntityView lookGo, LookEntity lookEntity)
         {
             string faceSerialized = lookEntity.LookInfo.Face;
-            LanneLin.Face face;
+            LanneLin.Face face = null;
             if (!string.IsNullOrEmpty(faceSerialized))
             {
                 face = LanneLin.FaceFactory.Deserialize(faceSerialized, ItemManager, false);
             }
-            else
+            if (!face)
             {
                 var builder = new FaceFactory();
                 // The eye color index is drawn from 0 to 2, as the int overload of Random.Range

@@ -106,6 +106,12 @@ public class StudioTests : GameTest
 		Assert.Equal(" 0 0 0 0 1", Look.LookInfo.Face);
 		Assert.Equal(new[] { "-", "-", "default_underwear", "studio_shirt" }, Drawn(Scene.Room.LookParent));
 		Assert.Equal(new[] { "Shoes", "Bottom", "Upper" }, SlotButtons.Select(x => x.SlotData.Tag));
+
+		// A stored face with a part past its list: a new face, written back.
+		Look.LookInfo.Face = " 0 0 3 0 1";
+		Scene.Studio.GoToState();
+		EngineLoop.Step();
+		Assert.Equal(FaceFactory.Save(Scene.Room.LookParent.GetComponentInChildren<Face>(), faces), Look.LookInfo.Face);
 		Assert.DoesNotContain(Log, x => x.StartsWith("Exception"));
 	}
 
