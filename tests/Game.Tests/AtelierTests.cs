@@ -232,6 +232,17 @@ public class AtelierTests : GameTest
 	}
 
 	[Fact]
+	public void TheSharedTextureButtonShowsOneIconHoweverOftenAGarmentIsPicked()
+	{
+		Studio();
+		Prefab.Set(Get<IDataService>().GetData<ClothesMetaslotData>("Metaslots/atelier_top_collar"), "IsTexture", true);
+		Enter();
+		Click(Pick("Upper")[0]);
+		Click(Pick("Upper")[0]);
+		Assert.Equal(1, Find(Find(workshop, "Texture"), "Icon").childCount);
+	}
+
+	[Fact]
 	public void TheColourAsksForTheUnlockThenASwatchColoursTheMetaslotAndThoseConnectedWithTheMain()
 	{
 		Studio();

@@ -44,6 +44,7 @@ namespace UI.Atelier
         {
             _workshop = workshop;
             MetaslotData = metaslotData;
+            Destroy(_icon);
             if (MetaslotData.Icon != null && _imageContainer)
             {
                 _icon = MetaslotData.Icon.CreateGameObject();
