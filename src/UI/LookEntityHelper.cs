@@ -49,13 +49,13 @@ namespace UI
             // not any garment uses it, so every look has the full slot set.
             foreach (var slotData in dataService.GetData<SlotData>())
             {
-                var slotEntity = ModelUtility.CreateEntity<SlotEntity, SlotData>(look, null);
+                var slotEntity = ModelUtility.CreateEntity<SlotEntity, SlotData>(look, slotData);
                 // Only the first garment that uses this slot is considered; later garments for the
                 // same slot are ignored.
                 var clothes = clothesData.Where(o => o.UseSlot == slotData).FirstOrDefault();
                 if (clothes != null)
                 {
-                    ModelUtility.CreateEntity<ClothesEntity, ClothesData>(slotEntity, null);
+                    ModelUtility.CreateEntity<ClothesEntity, ClothesData>(slotEntity, clothes);
                 }
             }
 

@@ -207,6 +207,18 @@ public class StudioTests : GameTest
 	}
 
 	[Fact]
+	public void ALookBuiltFromGarmentsHasEverySlotWithItsDataAndEachGarmentInItsSlot()
+	{
+		Studio();
+		var data = Service<IDataService>();
+		var clothes = new[] { "studio_shirt", "studio_jeans" }.Select(x => data.GetData<ClothesData>("Clothes/" + x)).ToArray();
+		var look = LookEntityHelper.CreateLook<LookEntity, FigureData>(ModelUtility.CreateEntity<OwnUserEntity, DataObject>(null).GetComponent<OwnUserEntity>(), clothes);
+		var slots = look.Children.Select(x => x.GetComponent<SlotEntity>()).ToArray();
+		Assert.Equal(data.GetData<SlotData>(), slots.Select(x => x.Data));
+		Assert.All(clothes, x => Assert.Same(x, slots.Single(s => s.Data == x.UseSlot).Entity().Children.Single().GetComponent<ClothesEntity>().Data));
+	}
+
+	[Fact]
 	public void ApproveStoresTheLookWithInputBlockedThenShowsTheEvaluationOrTheError()
 	{
 		Studio();
