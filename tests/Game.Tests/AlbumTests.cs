@@ -273,6 +273,26 @@ public class AlbumTests : GameTest
 		NoExceptions();
 	}
 
+	[Fact]
+	public void ALookViewShowsOnePlaceholderOnlyWhileItHasNoLookAndLetsItsLookGoWhenDestroyed()
+	{
+		Studio();
+		var view = Prefab.Add<NamedWardrobeLookView>(Clickable("LookView", Scene.UI.transform), "_noLookPrefab", Prefab.Object("NoLook"));
+		Func<string> shown = () => { EngineLoop.Step(); return string.Join(" ", view.transform.Cast<Transform>().Select(x => x.name)); };
+		view.Look = null;
+		view.Look = null;
+		Assert.Equal("NoLook(Clone)", shown());
+		view.Look = current;
+		Assert.Equal("Look", shown());
+
+		// Destroyed, the view builds no look when its look changes.
+		UnityEngine.Object.Destroy(view.gameObject);
+		EngineLoop.Step();
+		current.EvaluationMark = 1;
+		Assert.False(Prefab.Get<LookEntityView>(view, "lookView"));
+		NoExceptions();
+	}
+
 	/// <summary>
 	/// The active children's anchor boxes (min-max), rounded to two places.
 	/// </summary>

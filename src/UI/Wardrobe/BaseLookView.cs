@@ -19,6 +19,8 @@ namespace UI.Wardrobe
 
         [SerializeField] GameObject _noLookPrefab;
 
+        GameObject _noLook;
+
         [FromRegistry] protected LookCreationService lookCreationService;
 
         protected LookEntityView lookView;
@@ -61,6 +63,15 @@ namespace UI.Wardrobe
         {
         }
 
+        // A destroyed view leaves its look, so the look's changes no longer rebuild it.
+        protected virtual void OnDestroy()
+        {
+            if (_look != null)
+            {
+                _look.Changed -= OnChanged;
+            }
+        }
+
         void OnChanged([NotNull] IInventory<Model.SlotEntity> obj)
         {
             UpdateLook(_look);
@@ -77,8 +88,8 @@ namespace UI.Wardrobe
 				name = "No look entity";
 				Debug.LogWarning("LookEntity == null");
 
-				var instantiate = Instantiate(_noLookPrefab);
-				instantiate.transform.SetParent(_lookRoot, false);
+				_noLook = Instantiate(_noLookPrefab);
+				_noLook.transform.SetParent(_lookRoot, false);
 				return;
             }
 
@@ -94,6 +105,7 @@ namespace UI.Wardrobe
 
         protected void ReleaseLook()
         {
+            Destroy(_noLook);
             if (lookView)
             {
                 lookCreationService.Release(lookView);

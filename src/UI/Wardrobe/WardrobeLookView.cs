@@ -60,8 +60,9 @@ namespace UI.Wardrobe
 		/// <summary>
 		/// Only Chosen is cleared here; the publish events keep their subscribers.
 		/// </summary>
-		private void OnDestroy()
+		protected override void OnDestroy()
 		{
+			base.OnDestroy();
 			Chosen = null;
 		}
 
