@@ -345,6 +345,9 @@ public class AlbumTests : GameTest
 		two.transform.GetChild(1).gameObject.SetActive(false);
 		EngineLoop.Step();
 		Assert.Equal("0.2,0-0.8,1", Anchors(two.transform));
+		// None shown: nothing to place.
+		two.transform.GetChild(0).gameObject.SetActive(false);
+		EngineLoop.Step();
 
 		// Children on a circle a quarter of the size around the pivot, from the right counter-clockwise; one alone on the pivot.
 		var circle = Layout<CircleLayoutGroup>(4, "Width", 0.2f, "Heihgt", 0.1f);

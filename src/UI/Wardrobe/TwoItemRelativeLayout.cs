@@ -39,6 +39,9 @@ namespace UI.Wardrobe
 				childTransforms = childTransforms.ToList().GetRange(0, 2).ToArray();
 			}
 
+			if (!childTransforms.Any())
+				return;
+
 			var first = childTransforms.First();
 			var last = childTransforms.Last();
 			var firstRT = first.transform as RectTransform;
