@@ -125,8 +125,13 @@ namespace UI.Wardrobe.LookEvaluation
 
 			isPublshing = true;
 
-			// Only completion closes the popup. Next values and errors are swallowed here.
-			wardrobeObserver.Entity.PublishLook(Look).Subscribe(look => { }, errorException => { }, () =>
+			// Only completion closes the popup. Next values are ignored; an error goes to the message
+			// box and lets the publish be tried again.
+			wardrobeObserver.Entity.PublishLook(Look).Subscribe(look => { }, errorException =>
+			{
+				errorMessageBoxService.Show(errorException);
+				isPublshing = false;
+			}, () =>
 			{
 				popup.Close();
 				analyticsService.LookSaved();
