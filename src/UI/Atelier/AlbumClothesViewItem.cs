@@ -90,6 +90,7 @@ namespace UI.Atelier
         /// </summary>
         private void DeleteClothes()
         {
+            enableInputService.AddBlocker(this);
             wardrobeObserver.Entity.DeleteClothes(ClothesEntity.ClothesInfo.Id)
                 .Subscribe(_ => { },
                     e =>
