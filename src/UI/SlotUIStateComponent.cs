@@ -155,12 +155,11 @@ namespace UI
             // below never sees null.
             usedSlots = usedSlots.ToArray();
 
-            // Old buttons are destroyed before the empty check, so an empty set leaves no buttons
-            // shown.
+            // Old buttons are destroyed and forgotten before the empty check, so an empty set leaves
+            // no buttons shown or held.
             Helper.RemoveChildren(slotsParent);
+            _slotsButtons.Clear();
 
-            // In that case the early return leaves _slotsButtons still holding the destroyed
-            // buttons.
             if(usedSlots == null || !usedSlots.Any())
             {
                 Debug.LogWarning("There are no any slotData");
@@ -169,8 +168,6 @@ namespace UI
 
             // Assumes at least one SlotOrderData exists; First throws otherwise.
             slotOrderData = dataService.GetData<SlotOrderData>().First();
-
-            _slotsButtons.Clear();
 
             var orderData = slotOrderData.StudioButtonOrder;
             foreach (var slotData in SlotDataUtility.SortByOrder(usedSlots, orderData))
