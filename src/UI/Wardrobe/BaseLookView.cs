@@ -63,7 +63,9 @@ namespace UI.Wardrobe
         {
         }
 
-        // A destroyed view leaves its look, so the look's changes no longer rebuild it.
+        /// <summary>
+        /// A destroyed view leaves its look, so the look's changes no longer rebuild it.
+        /// </summary>
         protected virtual void OnDestroy()
         {
             if (_look != null)
