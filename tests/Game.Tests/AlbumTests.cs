@@ -20,7 +20,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Issue 7: the album (published looks, filters and sorting, picking and removing a look), the
+/// The album (published looks, filters and sorting, picking and removing a look), the
 /// profile list and the layout groups.
 /// </summary>
 public class AlbumTests : GameTest

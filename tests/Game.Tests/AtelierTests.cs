@@ -15,7 +15,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Issue 8: the atelier (pick a garment, change its styles and colours, cancel, save, try on) and the
+/// The atelier (pick a garment, change its styles and colours, cancel, save, try on) and the
 /// atelier album. The shared scene runs to the studio; the atelier screens are built here as the scene holds them.
 /// </summary>
 public class AtelierTests : GameTest

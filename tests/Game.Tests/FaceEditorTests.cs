@@ -13,7 +13,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Issue 9: the face editor, its tools, the face code and the figure's blinking eyes.
+/// The face editor, its tools, the face code and the figure's blinking eyes.
 /// </summary>
 public class FaceEditorTests : GameTest
 {

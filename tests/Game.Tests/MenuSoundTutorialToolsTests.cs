@@ -25,7 +25,7 @@ using Xunit;
 using State = Services.SoundService.SoundState;
 
 /// <summary>
-/// Issue 10: sound, the main menu and its popups, the tutorial, the journey panel and the tools.
+/// Sound, the main menu and its popups, the tutorial, the journey panel and the tools.
 /// </summary>
 public class MenuSoundTutorialToolsTests : GameTest
 {

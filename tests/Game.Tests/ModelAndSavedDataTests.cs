@@ -12,7 +12,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 3: the entity model, the wardrobe and the player's saved data (userdata.xml).
+/// The entity model, the wardrobe and the player's saved data (userdata.xml).
 /// </summary>
 public class ModelAndSavedDataTests : GameTest
 {

@@ -22,7 +22,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Issue 4: the start of the game, screens, popups, messages, localization and input blocking.
+/// The start of the game, screens, popups, messages, localization and input blocking.
 /// </summary>
 public class StartAndScreensTests : GameTest
 {

@@ -15,7 +15,7 @@ using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>
-/// Issue 5: the studio. The shared scene runs to the studio screen; slots, tiles and buttons are clicked.
+/// The studio. The shared scene runs to the studio screen; slots, tiles and buttons are clicked.
 /// </summary>
 public class StudioTests : GameTest
 {

@@ -15,7 +15,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Issue 6: the unlock popup, the purchase and what it unlocks (garments, the colour button,
+/// The unlock popup, the purchase and what it unlocks (garments, the colour button,
 /// backgrounds, screenshots), restoring purchases and the ad button.
 /// </summary>
 public class UnlockTests : GameTest
