@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop (UnityEngine.Time, Input, coroutines): EngineLoop is stand-in-only,
-// the host and tests step it one frame at a time with a fixed time step (see ENGINE_API.md).
+// the host and tests step it one frame at a time with a fixed time step.
 using System;
 using System.Collections;
 using System.Collections.Generic;
