@@ -110,8 +110,8 @@ namespace Model
             // sprite.
             if (preview && clothesEntity.Data.Preview != null && clothesEntity.Data.Preview.Sprite != null)
             {
-                var gg = clothesEntity.Data.Preview.CreateGameObject(parentRect);
-                gg.transform.SetParent(go.transform, false);
+                var previewGO = clothesEntity.Data.Preview.CreateGameObject(parentRect);
+                previewGO.transform.SetParent(go.transform, false);
             }
             else
             {
@@ -150,19 +150,19 @@ namespace Model
                             var refMetastyle = metaslotData.Metastyles.FirstOrDefault(x => x.Name == metastyle.RefMetastyleName);
                             if (refMetastyle != null)
                             {
-                                var gg1 = refMetastyle.SpriteInfo.CreateGameObject(parentRect);
-                                gg1.transform.SetParent(go.transform, false);
+                                var refMetastyleGO = refMetastyle.SpriteInfo.CreateGameObject(parentRect);
+                                refMetastyleGO.transform.SetParent(go.transform, false);
                             }
                         }
                     }
 
-                    var gg = spriteInfo.CreateGameObject(parentRect);
-                    gg.transform.SetParent(go.transform, false);
-                    gg.name = dataObject.Id;
+                    var layerGO = spriteInfo.CreateGameObject(parentRect);
+                    layerGO.transform.SetParent(go.transform, false);
+                    layerGO.name = dataObject.Id;
                     // A colour stored for the id tints the first child image of the layer.
                     if (clothesEntity.ActiveMetaslyleIdColorDict.ContainsKey(dataObject.Id))
                     {
-                        gg.GetComponentInChildren<Image>().color = clothesEntity.ActiveMetaslyleIdColorDict[dataObject.Id];
+                        layerGO.GetComponentInChildren<Image>().color = clothesEntity.ActiveMetaslyleIdColorDict[dataObject.Id];
                     }
                 }
 
@@ -176,11 +176,11 @@ namespace Model
                     {
                         var metastyle = dataObject as ClothesMetastyleData;
                         if (metastyle == null || metastyle.IsTexture) continue;
-                        var gg = metastyle.SpriteInfo.CreateGameObject(parentRect);
+                        var maskGO = metastyle.SpriteInfo.CreateGameObject(parentRect);
 
-                        var image = gg.GetComponentInChildren<Image>();
+                        var image = maskGO.GetComponentInChildren<Image>();
                         image.gameObject.AddComponent<Mask>().showMaskGraphic = false;
-                        gg.transform.SetParent(go.transform, false);
+                        maskGO.transform.SetParent(go.transform, false);
 
                         var textureGO = textureMetastyle.SpriteInfo.CreateGameObject(parentRect);
                         textureGO.transform.SetParent(image.transform, false);
@@ -221,8 +221,8 @@ namespace Model
             var metastyleData = data.Metaslots.SelectMany(o => o.Metastyles).FirstOrDefault();
             if (metastyleData != null && metastyleData.SpriteInfo.Sprite != null)
             {
-                var gg = metastyleData.SpriteInfo.CreateGameObject(parentRect);
-                gg.transform.SetParent(go.transform, false);
+                var layerGO = metastyleData.SpriteInfo.CreateGameObject(parentRect);
+                layerGO.transform.SetParent(go.transform, false);
             }
 
             return go;
@@ -306,9 +306,9 @@ namespace Model
 
         public virtual void AddClothes(ClothesInfo[] clothesInfos)
         {
-            foreach (var clo in clothesInfos)
+            foreach (var clothesInfo in clothesInfos)
             {
-                AddClothes(clo);
+                AddClothes(clothesInfo);
             }
         }
 

@@ -75,9 +75,9 @@ namespace Model
 
 			if (this.LookInfo.Id == lookEntity.LookInfo.Id) return false;
 
-			var interesting = this.LookInfo.ClothesIds.Intersect(lookEntity.GetClothesIds());
+			var sharedClothesIds = this.LookInfo.ClothesIds.Intersect(lookEntity.GetClothesIds());
 
-			int count = interesting.Count();
+			int count = sharedClothesIds.Count();
 			if (count < 1) return false;
 
 			return count == lookEntity.LookInfo.ClothesIds.Length;
