@@ -37,8 +37,8 @@ namespace Model
         {
             var lookData = dataService.GetData<FigureData>(look.DataId);
             var lookEntity = ModelUtility.CreateLookEntity<T>(entity, lookData, look, clothesInfo);
-            OnAddLook(((IPartInterface)lookEntity).GetComponent<LookEntity>());
-            return ((IPartInterface)lookEntity).GetComponent<LookEntity>();
+            OnAddLook(lookEntity.GetComponent<LookEntity>());
+            return lookEntity.GetComponent<LookEntity>();
         }
 
         /// <summary>

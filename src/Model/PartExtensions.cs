@@ -64,12 +64,11 @@ namespace Model {
 
     public static T CreateChild<T, TData>(this Part parent, TData targetData = null) where T: Part where TData: DataObject {
       var element = Create<T>();
-      var asT = targetData as TData;
       // Data is bound only for a concrete data type and a non-null value; a part without
       // DataBindable is added unbound.
-      if (typeof(TData) != typeof(DataObject) && asT != null) {
+      if (typeof(TData) != typeof(DataObject) && targetData != null) {
         var view = element.GetComponent<DataBindable>();
-        if (view != null) view.Data = asT; 
+        if (view != null) view.Data = targetData; 
       }
       parent.GetComponent<IEntity>().AddChild(element.GetComponent<IEntity>());
       return element;
