@@ -21,9 +21,7 @@ namespace Model
 		public IInventory<ClothesEntity> ToClothesEntityInventory()
 		{
 			// Exposes the same items typed as the ClothesEntity base.
-			var inventory = this.Cast<WardrobeClothesEntity, ClothesEntity>();
-
-			return inventory;
+			return this.Cast<WardrobeClothesEntity, ClothesEntity>();
 		}
 
 		public override void AddClothes(Protocol.ClothesInfo[] clothesInfos)

@@ -44,9 +44,7 @@ namespace Model
 		{
 			get
 			{
-				var result = clothesInfo.Metaslots.Select(x => x.ActiveMetastyleDataId).ToList();
-
-				return result;
+				return clothesInfo.Metaslots.Select(x => x.ActiveMetastyleDataId).ToList();
 			}
 		}
 
@@ -78,9 +76,7 @@ namespace Model
 		{
 			get
 			{
-				var result = this.clothesInfo.Metaslots.Any(x => x.Color.HasValue);
-
-				return result;
+				return this.clothesInfo.Metaslots.Any(x => x.Color.HasValue);
 			}
 		}
 
@@ -235,9 +231,7 @@ namespace Model
 			}
 
 			var dataService = Registry.GetService<IDataService>();
-			var clothesMetaslotData = dataService.GetData<ClothesMetaslotData>(metaslotInfo.DataId);
-
-			return clothesMetaslotData;
+			return dataService.GetData<ClothesMetaslotData>(metaslotInfo.DataId);
 		}
 
 		public override string ToString()

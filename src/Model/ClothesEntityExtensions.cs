@@ -328,19 +328,16 @@ namespace Model
                     for (var i = 0; i < clothesData.Metaslots.Length; i++)
                     {
                         var metaslotData = clothesData.Metaslots[i];
-                        var metaslots = new ClothesMetaslotInfo
+                        clothes.Metaslots[i] = new ClothesMetaslotInfo
                         {
                             ActiveMetastyleDataId = metaslotData.Metastyles.First().Id,
                             DataId = clothesData.Metaslots[i].Id,
                             MetastyleDataIds = clothesData.Metaslots[i].Metastyles.Select(x => x.Id).ToArray()
                         };
-                        clothes.Metaslots[i] = metaslots;
                     }
                 }
                 
-                var entity = ModelUtility.CreateClothesEntity<T>(this.entity, clothesData, clothes);
-
-                return entity;
+                return ModelUtility.CreateClothesEntity<T>(this.entity, clothesData, clothes);
             }
 
             Debug.LogWarningFormat("No data for {0}", clothes.DataId);

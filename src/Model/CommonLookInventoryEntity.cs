@@ -78,8 +78,7 @@ namespace Model
 
         private LookEntity GetLookEntity(LookInfo look)
         {
-            var lookEntity = GetLookEntity(look.Id);
-            return lookEntity;
+            return GetLookEntity(look.Id);
         }
 
         #endregion

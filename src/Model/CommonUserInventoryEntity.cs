@@ -35,8 +35,7 @@ namespace Model
                 var userClothesInventoryEntity = ModelUtility.CreateEntity<UserClothesInventoryEntity, DataObject>(userEntity, null);
                 clothesInventory.Add(userClothesInventoryEntity);
 
-                var ent = userEntity.GetComponent<UserEntity>();
-                ent.ProfileInfo = profile;
+                userEntity.GetComponent<UserEntity>().ProfileInfo = profile;
             }
         }
     }

@@ -25,8 +25,7 @@ namespace Model
 
 		public static bool TryParse(string s, out EntityId id)
 		{
-			var result = long.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out id.value);
-			return result;
+			return long.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out id.value);
 		}
 
 		public bool Equals(EntityId other) => value == other.value;

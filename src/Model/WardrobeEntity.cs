@@ -160,9 +160,8 @@ namespace Model
             // such garment exists, it is skipped.
             foreach (var customClothes in localStoreService.UserData.CustomClothesList)
             {
-                var tmpCustomClothes = customClothes;
                 var customClothesEntity = AtelierClothesInventory
-                    .Items.FirstOrDefault(x => x.Data.Id == tmpCustomClothes.DataId);
+                    .Items.FirstOrDefault(x => x.Data.Id == customClothes.DataId);
 
                 if (customClothesEntity == null)
                     continue;
@@ -373,8 +372,7 @@ namespace Model
             // fails with IllegalArgument.
             if (clothesEntity.ClothesInfo.Metaslots.Length != metastyleIds.Length)
             {
-                var exception = new RequestErrorException(RequestError.IllegalArgument);
-                return Observable.Throw<Unit>(exception);
+                return Observable.Throw<Unit>(new RequestErrorException(RequestError.IllegalArgument));
             }
 
             var metaslotInfoList = new List<ClothesMetaslotInfo>();
