@@ -279,8 +279,8 @@ namespace LanneLin {
             Int32 lips = itemManager.Lips.FindIndex(x => x.Items[i].SpriteInfo.Sprite == face.Lips.transform.GetComponent<Image>().sprite);
 
             var values = new [] {nose, eyebrows, eyes, lips, i};
-            var aggregate = values.Aggregate(String.Empty, (s, i1) => {
-                s += " " + i1;
+            var aggregate = values.Aggregate(String.Empty, (s, value) => {
+                s += " " + value;
                 return s;
             });
             return aggregate;
@@ -292,9 +292,9 @@ namespace LanneLin {
             // than five values and the string is rejected with null.
             Int32[] parts = serialized.Split(new[] {" "}, StringSplitOptions.RemoveEmptyEntries)
                 .Select(x => {
-                    Int32 nosePart = 0;
-                    if (Int32.TryParse(x, out nosePart)) {
-                        return nosePart;
+                    Int32 partIndex = 0;
+                    if (Int32.TryParse(x, out partIndex)) {
+                        return partIndex;
                     }
 
                     return -1;

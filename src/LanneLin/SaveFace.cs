@@ -43,10 +43,10 @@ namespace LanneLin {
                 CreateFace.face.transform.SetParent(CreateFace.parent, false);
             }
 
-            Face face2 = FaceFactory.Deserialize(serializedLine.text, ItemManager, true);
-            if (face2)
+            Face secondFace = FaceFactory.Deserialize(serializedLine.text, ItemManager, true);
+            if (secondFace)
             {
-                CreateFace2.face = face2;
+                CreateFace2.face = secondFace;
                 CreateFace2.face.transform.SetParent(CreateFace2.parent, false);
             }
         }

@@ -27,8 +27,8 @@ namespace System.Resolver
             handler.AddHandle( ( _target, _data ) =>
             {
                 // The data argument must be a Component; Resolve passes the context here.
-                var target = (Component)_data;
-                var dependency = target.GetComponent( targetField.FieldType );
+                var context = (Component)_data;
+                var dependency = context.GetComponent( targetField.FieldType );
                 targetField.SetValue( _target, dependency );
             } );
         }
