@@ -279,11 +279,10 @@ namespace LanneLin {
             Int32 lips = itemManager.Lips.FindIndex(x => x.Items[i].SpriteInfo.Sprite == face.Lips.transform.GetComponent<Image>().sprite);
 
             var values = new [] {nose, eyebrows, eyes, lips, i};
-            var aggregate = values.Aggregate(String.Empty, (s, value) => {
+            return values.Aggregate(String.Empty, (s, value) => {
                 s += " " + value;
                 return s;
             });
-            return aggregate;
         }
 
         public static Face Deserialize(String serialized, ItemManager itemManager, Boolean face) {

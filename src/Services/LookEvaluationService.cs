@@ -125,8 +125,7 @@ namespace Services
 
             // Lowered, with "collections/" removed and other slashes turned into underscores;
             // "[Collections/A/B|Red]" becomes "[a_b|red]".
-            var result = resultHash.ToLowerInvariant().Replace("collections/", string.Empty).Replace("/", "_");
-            return result;
+            return resultHash.ToLowerInvariant().Replace("collections/", string.Empty).Replace("/", "_");
         }
 
         public void LoadEvaluatedLooks()
