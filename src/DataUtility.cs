@@ -69,7 +69,7 @@ public static class DataUtility
         // Shallow copy of DataField fields only, so arrays and referenced records stay shared with
         // source.
         T clone = Factory.Create<T>();
-        DataСopier copier = new DataСopier(source);
+        DataCopier copier = new DataCopier(source);
         MetaService.GetContainer(typeof(T)).GetHandler(DataFieldAttribute.Id).Compute(clone, copier);
         return clone;
 

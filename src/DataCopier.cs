@@ -3,11 +3,11 @@ using System.Reflection;
 /// <summary>
 /// Copies each visited field value as is, so references are shared, not cloned.
 /// </summary>
-public class DataСopier : IDataFieldVisitor
+public class DataCopier : IDataFieldVisitor
 {
     private object source;
 
-    public DataСopier(object source)
+    public DataCopier(object source)
     {
         this.source = source;
     }
