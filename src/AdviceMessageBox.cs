@@ -34,12 +34,11 @@ public class AdviceMessageBox : UIStateComponent
     // Subscriptions from an earlier Show are disposed so clicks do not act twice.
     if (this.compositeDisposable != null)
       this.compositeDisposable.Dispose();
-    AdviceMessageBox adviceMessageBox = this;
     CompositeDisposable disposable = new CompositeDisposable();
-    disposable.Add(ObservableExtensions.Subscribe<PointerEventData>(this.YesButton.OnPointerClickAsObservable(), (Action<PointerEventData>)(_ => this.popup.Close())));
-    disposable.Add(ObservableExtensions.Subscribe<PointerEventData>(this.NextButton.OnPointerClickAsObservable(), (Action<PointerEventData>)(_ => ++this.Index)));
-    disposable.Add(ObservableExtensions.Subscribe<PointerEventData>(this.PrevButton.OnPointerClickAsObservable(), (Action<PointerEventData>)(_ => --this.Index)));
-    adviceMessageBox.compositeDisposable = disposable;
+    disposable.Add(this.YesButton.OnPointerClickAsObservable().Subscribe(_ => this.popup.Close()));
+    disposable.Add(this.NextButton.OnPointerClickAsObservable().Subscribe(_ => ++this.Index));
+    disposable.Add(this.PrevButton.OnPointerClickAsObservable().Subscribe(_ => --this.Index));
+    this.compositeDisposable = disposable;
     this.popup.Show();
   }
 

@@ -44,7 +44,7 @@ public class BackgroundChoser : UI.UIStateComponent
       while (enumerator.MoveNext())
       {
         BackgroundItemButton current = enumerator.Current;
-        ObservableExtensions.Subscribe<BackgroundItemButton>(current.Clicked, new Action<BackgroundItemButton>(this.OnItemClick)).AddTo((ICollection<IDisposable>) this.compositeDisposable);
+        current.Clicked.Subscribe(this.OnItemClick).AddTo(this.compositeDisposable);
         current.IsUnlocked = this.BackgroundImageService.IsUnlocked(current.BackgroundDescription);
       }
     }
@@ -54,7 +54,7 @@ public class BackgroundChoser : UI.UIStateComponent
   {
     // Buttons are reused after the first build, so the service's background list is read only
     // once.
-    if (this.buttons.Any<BackgroundItemButton>())
+    if (this.buttons.Any())
       return;
     this.parent.RemoveChildren();
     this.buttons.Clear();
@@ -64,7 +64,7 @@ public class BackgroundChoser : UI.UIStateComponent
       while (enumerator.MoveNext())
       {
         BackgroundDescription current = enumerator.Current;
-        BackgroundItemButton itemButton = UnityEngine.Object.Instantiate<BackgroundItemButton>(this.prefab);
+        BackgroundItemButton itemButton = UnityEngine.Object.Instantiate(this.prefab);
         itemButton.Init(current, this.BackgroundImageService.IsUnlocked(current));
         itemButton.transform.SetParent(this.parent, false);
         this.buttons.Add(itemButton);
