@@ -264,8 +264,7 @@ public static class DataConvertUtility
 	{
 		try
 		{
-			var dtDateTime = UnixStartTime;
-			return dtDateTime.AddSeconds(unixTimeStamp);
+			return UnixStartTime.AddSeconds(unixTimeStamp);
 		}
 		catch (Exception ex)
 		{

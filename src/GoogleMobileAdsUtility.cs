@@ -13,6 +13,6 @@ public static class GoogleMobileAdsUtility {
 		using AndroidJavaClass adSizeClass = new AndroidJavaClass("com.google.android.gms.ads.AdSize");
 		using AndroidJavaObject adSizeObject = adSizeClass.GetStatic<AndroidJavaObject>("SMART_BANNER");
 		int heightInPixels = adSizeObject.Call<int>("getHeightInPixels", activity);
-		return (float)heightInPixels;
+		return heightInPixels;
 	}
 }

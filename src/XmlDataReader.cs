@@ -61,7 +61,7 @@ public class XmlDataReader : IDataFieldVisitor
         if (type.IsArray)
         {
             // A missing element gives an empty array, not null.
-            if (node == null) return Array.CreateInstance(type.GetElementType(), 0) as object;
+            if (node == null) return Array.CreateInstance(type.GetElementType(), 0);
 
             Type elementType = type.GetElementType();
             // Every child element is an item whatever its name. Text and comment nodes are

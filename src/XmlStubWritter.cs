@@ -99,7 +99,7 @@ public class XmlStubWritter : IDataFieldVisitor
 			var elementType = type.GetElementType();
 			// Arrays get exactly one item so the sample shows the element shape once; for types
 			// not handled below the item stays at its default.
-			var array = (Array)Array.CreateInstance(elementType, 1);
+			var array = Array.CreateInstance(elementType, 1);
 
 			if (elementType.IsClass && Factory.Types.Contains(elementType))
 			{
