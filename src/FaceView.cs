@@ -32,13 +32,13 @@ public class FaceView : MonoBehaviour
 	private void CreateSecondFrame(FigureData figureData, Rect figureRect)
 	{
 		if (figureData.EyeInfoData == null || figureData.EyeInfoData.HalfClosed == null || figureData.EyeInfoData.FullClosed == null) return;
-		var closed = figureData.EyeInfoData.HalfClosed.CreateGameObject(figureRect);
+		var halfClosed = figureData.EyeInfoData.HalfClosed.CreateGameObject(figureRect);
 		var fullClosed = figureData.EyeInfoData.FullClosed.CreateGameObject(figureRect);
 		// Children are removed only after both new objects exist, so the frame is emptied only
 		// when it can be refilled.
 		Utils.Helper.RemoveChildren(SecondFrame.transform);
-		closed.transform.SetParent(SecondFrame.transform);
-		closed.transform.SetAsFirstSibling();
+		halfClosed.transform.SetParent(SecondFrame.transform);
+		halfClosed.transform.SetAsFirstSibling();
 		fullClosed.transform.SetParent(SecondFrame.transform);
 		// Fully closed eyes are the last sibling and draw over the half-closed layer.
 		fullClosed.transform.SetAsLastSibling();

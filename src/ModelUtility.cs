@@ -138,15 +138,15 @@ public static class ModelUtility
 			var slotEnity = slotEntity.GetComponent<SlotEntity>();
 			foreach (Id clothes in look.ClothesIds)
 			{
-				ClothesInfo clothesInfo1 = clothesInfo.FirstOrDefault(o => o.Id == clothes);
-				if (clothesInfo1 != null)
+				ClothesInfo info = clothesInfo.FirstOrDefault(o => o.Id == clothes);
+				if (info != null)
 				{
-					var data1 = dataService.GetData<ClothesData>(clothesInfo1.DataId);
-					if (data1 == null)
+					var clothesData = dataService.GetData<ClothesData>(info.DataId);
+					if (clothesData == null)
 					{
-						if (Debug.isDebugBuild) Debug.LogWarningFormat("No data with id:{0}", clothesInfo1.DataId);
+						if (Debug.isDebugBuild) Debug.LogWarningFormat("No data with id:{0}", info.DataId);
 					}
-					else if (data1.UseSlot == s)
+					else if (clothesData.UseSlot == s)
 					{
 						slotEnity.ClothesId = clothes;
 						break;

@@ -91,15 +91,15 @@ public static class SpriteDataExtensions
     /// Loads a standalone Sprite asset by path rather than cutting it from an atlas; nothing is
     /// cached here.
     /// </summary>
-    public static Sprite CreateSprite(this string spriteData)
+    public static Sprite CreateSprite(this string path)
     {
-        if (string.IsNullOrEmpty(spriteData))
+        if (string.IsNullOrEmpty(path))
         {
             Debug.LogError("Sprite Data is null");
             return null;
         }
 
         AssetService assetService = Registry.GetService<AssetService>();
-        return assetService.ResolveAsset<Sprite>(spriteData);
+        return assetService.ResolveAsset<Sprite>(path);
     }
 }
