@@ -19,12 +19,12 @@ namespace UI
     public override void OnEnter()
     {
       base.OnEnter();
-      this.button.JustClicked += new System.Action(this.OnClicked);
+      this.button.JustClicked += this.OnClicked;
     }
 
     public override void OnExit()
     {
-      this.button.JustClicked -= new System.Action(this.OnClicked);
+      this.button.JustClicked -= this.OnClicked;
       base.OnExit();
     }
 

@@ -30,7 +30,7 @@ namespace UI.General.BackButtonHelper
         {
           ButtonNavigateUIStateComponent.ButtonStatePair current = enumerator.Current;
           ButtonNavigateUIStateComponent.Handler handler = new ButtonNavigateUIStateComponent.Handler() { UI = this.UI, targetState = current.TargetState, button = current.Button };
-          handler.button.JustClicked += new Action(handler.OnClicked);
+          handler.button.JustClicked += handler.OnClicked;
           this.handlers.Add(handler);
         }
       }
@@ -45,7 +45,7 @@ namespace UI.General.BackButtonHelper
           ButtonNavigateUIStateComponent.Handler current = enumerator.Current;
           // Removing the handler works because a delegate created from the same instance and
           // method compares equal.
-          current.button.JustClicked -= new Action(current.OnClicked);
+          current.button.JustClicked -= current.OnClicked;
         }
       }
       base.OnExit();
@@ -53,7 +53,7 @@ namespace UI.General.BackButtonHelper
 
     private void Start()
     {
-      Resolver.Resolve((MonoBehaviour) this);
+      Resolver.Resolve(this);
     }
 
     [Serializable]
