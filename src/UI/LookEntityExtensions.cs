@@ -92,9 +92,9 @@ public static class LookEntityExtensions
     /// </summary>
     public static SlotData[] SimilarSlots(this LookEntity lookEntity, LookEntity otherLookEntity)
     {
-        var enumerable1 = lookEntity.Items.Where(x => x.ClothesId != Id.Empty).ToArray();
-        var enumerable2 = otherLookEntity.Items.Where(x => x.ClothesId != Id.Empty).ToArray();
-        return enumerable1.Intersect(enumerable2, new SlotEntityComparer()).Select(x => x.Data).ToArray();
+        var filledSlots = lookEntity.Items.Where(x => x.ClothesId != Id.Empty).ToArray();
+        var otherFilledSlots = otherLookEntity.Items.Where(x => x.ClothesId != Id.Empty).ToArray();
+        return filledSlots.Intersect(otherFilledSlots, new SlotEntityComparer()).Select(x => x.Data).ToArray();
     }
 
     /// <summary>

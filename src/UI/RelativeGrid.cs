@@ -95,8 +95,8 @@ namespace UI
             // With fewer children than rows, each child gets its own row, so row height is
             // 1/childCount rather than 1/RowsNumber.
             var realRowNumber = childrenCount >= RowsNumber ? RowsNumber : childrenCount;
-            var columnWidth = 1f / realRowNumber;
-            BalancedCalculate(enumerable, realRowNumber, columnWidth);
+            var rowHeight = 1f / realRowNumber;
+            BalancedCalculate(enumerable, realRowNumber, rowHeight);
             // A single partial column, or a grid with more columns than rows, is centred;
             // otherwise the grid grows from its left edge.
             if(childrenCount < RowsNumber || RowsNumber < ColumnsNumber)
