@@ -5,7 +5,7 @@ namespace UI.General.Buttons
 {
     public class FilterAlbumButton : FilterButton
     {
-        protected override void OnChanged(MultiStateButton arg1, int state)
+        protected override void OnChanged(MultiStateButton button, int state)
         {
             // Both album filters are removed before the chosen one is added, so only one stays in
             // the shared list.

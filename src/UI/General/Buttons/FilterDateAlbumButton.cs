@@ -6,7 +6,7 @@ namespace UI.General.Buttons
 {
     public class FilterDateAlbumButton : FilterButton
     {
-        protected override void OnChanged(MultiStateButton arg1, int state)
+        protected override void OnChanged(MultiStateButton button, int state)
         {
             // Only one date filter stays in the shared list at a time.
             filters.Remove(WeekFilter);

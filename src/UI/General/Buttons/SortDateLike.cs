@@ -6,7 +6,7 @@ namespace UI.General.Buttons
 {
     public class SortDateLike : FilterButton
     {
-        protected override void OnChanged(MultiStateButton arg1, int state)
+        protected override void OnChanged(MultiStateButton button, int state)
         {
             var look = albumLookDrawer.CurrentLookViews;
             
