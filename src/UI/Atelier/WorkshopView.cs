@@ -48,7 +48,7 @@ namespace UI.Atelier
     [FromRegistry]
     private WardrobeObserver wardrobeObserver;
     [FromRegistry]
-    private CurrentClothesInventoryService сlothesInventoryService;
+    private CurrentClothesInventoryService clothesInventoryService;
     [FromRegistry]
     private CurrentSlotService slotService;
     [FromRegistry]
@@ -164,7 +164,7 @@ namespace UI.Atelier
 
     private void InitClothesListView()
     {
-      сlothesInventoryService.Current = wardrobeObserver.Entity.AtelierClothesInventory.ToClothesEntityInventory();
+      clothesInventoryService.Current = wardrobeObserver.Entity.AtelierClothesInventory.ToClothesEntityInventory();
     }
 
     private void OnSlotButtonClicked(SlotData slotData)
@@ -190,9 +190,9 @@ namespace UI.Atelier
     private IObservable<Unit> LoadClothes()
     {
       // The server load is skipped when the current inventory already holds atelier items.
-      if (сlothesInventoryService.Current != null && сlothesInventoryService.Current.Items.Any<ClothesEntity>((Func<ClothesEntity, bool>) (x => x.IsAtelier())))
+      if (clothesInventoryService.Current != null && clothesInventoryService.Current.Items.Any<ClothesEntity>((Func<ClothesEntity, bool>) (x => x.IsAtelier())))
         return Observable.Return<Unit>(new Unit());
-      return wardrobeObserver.Entity.LoadModel().Do<Unit>((Action<Unit>) (_ => сlothesInventoryService.Current = wardrobeObserver.Entity.AtelierClothesInventory.ToClothesEntityInventory()));
+      return wardrobeObserver.Entity.LoadModel().Do<Unit>((Action<Unit>) (_ => clothesInventoryService.Current = wardrobeObserver.Entity.AtelierClothesInventory.ToClothesEntityInventory()));
     }
 
     public void UpdateView(ButtonMetaslot metaslot)
