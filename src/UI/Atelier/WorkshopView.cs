@@ -68,11 +68,11 @@ namespace UI.Atelier
 
     private void OnEnable()
     {
-      _buttonOk.JustClicked += new Action(OnButtonOkClick);
-      _buttonBack.JustClicked += new Action(ResetClothes);
-      _buttonColor.JustClicked += new Action(OnButtonColorClick);
-      _slotComponent.SlotButtonClicked += new Action<SlotData>(OnSlotButtonClicked);
-      _listView.OnHide += new Action(OnHideClothesList);
+      _buttonOk.JustClicked += OnButtonOkClick;
+      _buttonBack.JustClicked += ResetClothes;
+      _buttonColor.JustClicked += OnButtonColorClick;
+      _slotComponent.SlotButtonClicked += OnSlotButtonClicked;
+      _listView.OnHide += OnHideClothesList;
       // The collection data is loaded only the first time the screen is enabled, and the same
       // value is kept after that.
       if (CollectionData == null)
@@ -81,11 +81,11 @@ namespace UI.Atelier
 
     private void OnDisable()
     {
-      _buttonOk.JustClicked -= new Action(OnButtonOkClick);
-      _buttonBack.JustClicked -= new Action(ResetClothes);
-      _buttonColor.JustClicked -= new Action(OnButtonColorClick);
-      _slotComponent.SlotButtonClicked -= new Action<SlotData>(OnSlotButtonClicked);
-      _listView.OnHide -= new Action(OnHideClothesList);
+      _buttonOk.JustClicked -= OnButtonOkClick;
+      _buttonBack.JustClicked -= ResetClothes;
+      _buttonColor.JustClicked -= OnButtonColorClick;
+      _slotComponent.SlotButtonClicked -= OnSlotButtonClicked;
+      _listView.OnHide -= OnHideClothesList;
     }
 
     private void Awake()
@@ -109,7 +109,7 @@ namespace UI.Atelier
     {
       // The old metaslot belongs to the previous entity, so it is dropped before any color update
       // could go to it.
-      _currentMetaslot = (ButtonMetaslot) null;
+      _currentMetaslot = null;
       UpdateActiveOkButton();
       UpdateButtons();
       HideClothesList();
@@ -129,7 +129,7 @@ namespace UI.Atelier
       if (IsEditMode)
         _previousState = (ClothesEntity.ClothesInfo as WardrobeClothesInfo).Copy();
       // Metaslots are laid out by ascending SortIndex. Null entries are skipped.
-      foreach (ClothesMetaslotData current in ClothesEntity.Data.Metaslots.OrderBy<ClothesMetaslotData, int>((Func<ClothesMetaslotData, int>) (x => x.SortIndex)))
+      foreach (ClothesMetaslotData current in ClothesEntity.Data.Metaslots.OrderBy(x => x.SortIndex))
       {
         if (current == null)
           continue;
@@ -142,13 +142,13 @@ namespace UI.Atelier
         }
         else
         {
-          GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(MetaslotButtonPrefab.gameObject);
+          GameObject gameObject = UnityEngine.Object.Instantiate(MetaslotButtonPrefab.gameObject);
           ButtonMetaslot component = gameObject.GetComponent<ButtonMetaslot>();
           component.Init(this, current);
-          ((Selectable) gameObject.GetComponent<Button>()).targetGraphic = (Graphic) gameObject.GetComponentInChildren<Image>();
+          gameObject.GetComponent<Button>().targetGraphic = gameObject.GetComponentInChildren<Image>();
           // Passing false keeps the prefab's local layout under the container rather than its
           // world position.
-          gameObject.transform.SetParent((Transform) MetaslotButtonsContainer, false);
+          gameObject.transform.SetParent(MetaslotButtonsContainer, false);
         }
       }
     }
@@ -173,26 +173,26 @@ namespace UI.Atelier
       ShowClothesList();
       // Takes the atelier items for this slot and keeps one per data Id, the one with the smallest
       // wardrobe Id. Example: Ids 7 and 3 sharing one data Id give only 3.
-      using (IEnumerator<ClothesEntity> enumerator = wardrobeObserver.Entity.AtelierClothesInventory.Items.Where<WardrobeClothesEntity>((Func<WardrobeClothesEntity, bool>) (x => x.Data.UseSlot == slotData)).ToList<WardrobeClothesEntity>().GroupBy<WardrobeClothesEntity, string>((Func<WardrobeClothesEntity, string>) (x => x.Data.Id)).Select<IGrouping<string, WardrobeClothesEntity>, WardrobeClothesEntity>((Func<IGrouping<string, WardrobeClothesEntity>, WardrobeClothesEntity>) (x => ((IEnumerable<WardrobeClothesEntity>) x).FirstOrDefault<WardrobeClothesEntity>((Func<WardrobeClothesEntity, bool>) (y => y.WardrobeClothesInfo.Id == ((IEnumerable<WardrobeClothesEntity>) x).Min<WardrobeClothesEntity, Id>((Func<WardrobeClothesEntity, Id>) (t => t.WardrobeClothesInfo.Id)))))).Select<WardrobeClothesEntity, ClothesEntity>((Func<WardrobeClothesEntity, ClothesEntity>) (x => x.GetComponent<ClothesEntity>())).GetEnumerator())
+      using (IEnumerator<ClothesEntity> enumerator = wardrobeObserver.Entity.AtelierClothesInventory.Items.Where(x => x.Data.UseSlot == slotData).ToList().GroupBy(x => x.Data.Id).Select(x => x.FirstOrDefault(y => y.WardrobeClothesInfo.Id == x.Min(t => t.WardrobeClothesInfo.Id))).Select(x => x.GetComponent<ClothesEntity>()).GetEnumerator())
       {
         while (enumerator.MoveNext())
         {
           ClothesEntity current = enumerator.Current;
-          ClothesViewItem clothesViewItem = UnityEngine.Object.Instantiate<ClothesViewItem>(_clothesViewItemPrefab);
-          clothesViewItem.transform.SetParent((Transform) _listView.ViewItemParent, false);
+          ClothesViewItem clothesViewItem = UnityEngine.Object.Instantiate(_clothesViewItemPrefab);
+          clothesViewItem.transform.SetParent(_listView.ViewItemParent, false);
           clothesViewItem.InitDefault(this, current);
         }
       }
       // Opening the list clears the current slot selection.
-      slotService.SlotEntity = (SlotEntity) null;
+      slotService.SlotEntity = null;
     }
 
     private IObservable<Unit> LoadClothes()
     {
       // The server load is skipped when the current inventory already holds atelier items.
-      if (clothesInventoryService.Current != null && clothesInventoryService.Current.Items.Any<ClothesEntity>((Func<ClothesEntity, bool>) (x => x.IsAtelier())))
-        return Observable.Return<Unit>(new Unit());
-      return wardrobeObserver.Entity.LoadModel().Do<Unit>((Action<Unit>) (_ => clothesInventoryService.Current = wardrobeObserver.Entity.AtelierClothesInventory.ToClothesEntityInventory()));
+      if (clothesInventoryService.Current != null && clothesInventoryService.Current.Items.Any(x => x.IsAtelier()))
+        return Observable.Return(new Unit());
+      return wardrobeObserver.Entity.LoadModel().Do(_ => clothesInventoryService.Current = wardrobeObserver.Entity.AtelierClothesInventory.ToClothesEntityInventory());
     }
 
     public void UpdateView(ButtonMetaslot metaslot)
@@ -209,7 +209,7 @@ namespace UI.Atelier
         // The preview is rebuilt from scratch, and OK can be pressed only while there is an entity
         // to store.
         GameObject gameObject = ClothesEntity.CreateGameObject(false, true);
-        gameObject.transform.SetParent((Transform) _viewContainer, false);
+        gameObject.transform.SetParent(_viewContainer, false);
         gameObject.transform.localScale = _viewScale;
         _buttonOk.Interactable = true;
       }
@@ -219,7 +219,7 @@ namespace UI.Atelier
 
     public void UpdateMetaslotColor(Color color)
     {
-      if (!((UnityEngine.Object) _currentMetaslot != (UnityEngine.Object) null))
+      if (!(_currentMetaslot != null))
         return;
       _currentMetaslot.UpdateColor(color);
     }
@@ -239,21 +239,21 @@ namespace UI.Atelier
       }
       _tryOnView.Hide();
       this.gameObject.SetActive(true);
-      LoadClothes().Subscribe<Unit>((Action<Unit>) (_ => {}), (Action<Exception>) (e =>
+      LoadClothes().Subscribe(_ => {}, e =>
       {
         InitClothesListView();
         enableInputService.RemoveBlocker(this);
-      }), (Action) (() =>
+      }, () =>
       {
         InitClothesListView();
         enableInputService.RemoveBlocker(this);
-      }));
+      });
     }
 
     public void Hide()
     {
       this.gameObject.SetActive(false);
-      slotService.SlotEntity = (SlotEntity) null;
+      slotService.SlotEntity = null;
     }
 
     public void ShowClothesList()
