@@ -208,8 +208,7 @@ namespace UI.Wardrobe
             // so a quick slot switch never mixes two lists.
             var clothesEntities = FilterAndSort();
             itemCreation.Clear();
-            var clothesEntity = clothesEntities.ToList();
-            ShowItems(clothesEntity);
+            ShowItems(clothesEntities.ToList());
         }
 
         private IEnumerable<ClothesEntity> FilterAndSort()
@@ -312,8 +311,7 @@ namespace UI.Wardrobe
         private IEnumerable<ClothesEntity> SortItems(IEnumerable<ClothesEntity> clothesEntites)
         {
             var filteredByBeenShopItem = clothesEntites.OrderBy(x => localStoreService.Settings.ShopDataIdList.Contains(x.Data.Id));
-            var ordered = filteredByBeenShopItem.ThenBy(x => x.Data.Id).ToArray();
-            return ordered;
+            return filteredByBeenShopItem.ThenBy(x => x.Data.Id).ToArray();
         }
 
         /// <summary>
