@@ -13,7 +13,7 @@ using UnityEngine.UI;
 /// </summary>
 public class AdviceMessageBox : UIStateComponent
 {
-  public List<AdviceMessageBox.AdviceInfo> AdviceInfos = new List<AdviceMessageBox.AdviceInfo>();
+  public List<AdviceInfo> AdviceInfos = new List<AdviceInfo>();
   [FromThisAttribute]
   private Popup popup;
   [FromRegistry]
@@ -64,7 +64,7 @@ public class AdviceMessageBox : UIStateComponent
 
   private void InitAdvice(int index)
   {
-    AdviceMessageBox.AdviceInfo adviceInfo = this.AdviceInfos[index];
+    AdviceInfo adviceInfo = this.AdviceInfos[index];
     // Next is hidden on the last tip and Prev on the first.
     this.NextButton.gameObject.SetActive(index != this.AdviceInfos.Count - 1);
     this.PrevButton.gameObject.SetActive(index != 0);
