@@ -10,9 +10,9 @@ namespace UI.General.BackButtonHelper
   /// </summary>
   public class ButtonNavigateUIStateComponent : UIStateComponent
   {
-    private List<ButtonNavigateUIStateComponent.Handler> handlers = new List<ButtonNavigateUIStateComponent.Handler>();
+    private List<Handler> handlers = new List<Handler>();
     [SerializeField]
-    private List<ButtonNavigateUIStateComponent.ButtonStatePair> Buttons = new List<ButtonNavigateUIStateComponent.ButtonStatePair>();
+    private List<ButtonStatePair> Buttons = new List<ButtonStatePair>();
     [FromRegistry]
     private UIService UI;
     [FromRegistry]
@@ -24,12 +24,12 @@ namespace UI.General.BackButtonHelper
       // Handlers are rebuilt on every enter. They are stored so OnExit can unsubscribe the same
       // delegates.
       this.handlers.Clear();
-      using (List<ButtonNavigateUIStateComponent.ButtonStatePair>.Enumerator enumerator = this.Buttons.GetEnumerator())
+      using (List<ButtonStatePair>.Enumerator enumerator = this.Buttons.GetEnumerator())
       {
         while (enumerator.MoveNext())
         {
-          ButtonNavigateUIStateComponent.ButtonStatePair current = enumerator.Current;
-          ButtonNavigateUIStateComponent.Handler handler = new ButtonNavigateUIStateComponent.Handler() { UI = this.UI, targetState = current.TargetState, button = current.Button };
+          ButtonStatePair current = enumerator.Current;
+          Handler handler = new Handler() { UI = this.UI, targetState = current.TargetState, button = current.Button };
           handler.button.JustClicked += handler.OnClicked;
           this.handlers.Add(handler);
         }
@@ -38,11 +38,11 @@ namespace UI.General.BackButtonHelper
 
     public override void OnExit()
     {
-      using (List<ButtonNavigateUIStateComponent.Handler>.Enumerator enumerator = this.handlers.GetEnumerator())
+      using (List<Handler>.Enumerator enumerator = this.handlers.GetEnumerator())
       {
         while (enumerator.MoveNext())
         {
-          ButtonNavigateUIStateComponent.Handler current = enumerator.Current;
+          Handler current = enumerator.Current;
           // Removing the handler works because a delegate created from the same instance and
           // method compares equal.
           current.button.JustClicked -= current.OnClicked;
@@ -61,7 +61,7 @@ namespace UI.General.BackButtonHelper
     {
       public ButtonWithEvent Button;
       public UIState TargetState;
-      public ButtonNavigateUIStateComponent.Handler Handler;
+      public Handler Handler;
     }
 
     /// <summary>
