@@ -53,7 +53,7 @@ namespace UI.Atelier
             _atelierUIState = ui.States.FirstOrDefault(x => x.ToString().Contains(typeof (AtelierUI).Name));
 
             _buttonAddMore.gameObject.SetActive(clothesEntity == null);
-            _buttonRemoveClothes.gameObject.SetActive(!(clothesEntity == null));
+            _buttonRemoveClothes.gameObject.SetActive(clothesEntity != null);
             if (clothesEntity == null)
             {
                 return;

@@ -121,7 +121,7 @@ namespace UI.Atelier
       SetActiveButtonColor(false);
       // Old metaslot buttons are cleared first, so a null entity leaves the panel empty.
       MetaslotButtonsContainer.RemoveChildren();
-      if (!(ClothesEntity != null))
+      if (ClothesEntity == null)
         return;
       IsEditMode = ClothesEntity.IsCustom;
       // The snapshot is taken only for custom clothes. ResetClothes restores it, and only in edit
@@ -155,7 +155,7 @@ namespace UI.Atelier
 
     private void UpdateActiveOkButton()
     {
-      _buttonOk.Interactable = !(ClothesEntity == null);
+      _buttonOk.Interactable = ClothesEntity != null;
     }
 
     public CollectionData CollectionData { get; private set; }
@@ -219,7 +219,7 @@ namespace UI.Atelier
 
     public void UpdateMetaslotColor(Color color)
     {
-      if (!(_currentMetaslot != null))
+      if (_currentMetaslot == null)
         return;
       _currentMetaslot.UpdateColor(color);
     }
